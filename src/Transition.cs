@@ -42,7 +42,7 @@ public class Transition : MonoBehaviour {
     /// fadeDir picks the state "Hexagon_" + fadeDir. A null origen keeps any earlier sender and
     /// method.
     /// </summary>
-    public void Fade(string fadeDir, GameObject origen, string methodName)
+    public void Fade(string fadeDir, GameObject origen = null, string methodName = "")
     {
         inTransition = true;
         if (origen != null)
