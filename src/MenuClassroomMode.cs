@@ -633,7 +633,8 @@ public class MenuClassroomMode : MonoBehaviour
             bool found = false;
             while (!found)
             {
-                if (myXML.cursos[selectedCourse].asignaturas[int.Parse(t.name.Substring(0, 1))].temas[posTema].tema == t.name.Substring(2))
+                XMLParseManager.Tema tema = myXML.cursos[selectedCourse].asignaturas[int.Parse(t.name.Substring(0, 1))].temas[posTema];
+                if ((XMLParseManager.IsIngTemaById(asignaturaID) ? tema.temaIng : tema.tema) == t.name.Substring(2))
                 {
                     found = true;
                 }
