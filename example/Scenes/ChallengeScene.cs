@@ -14,10 +14,7 @@ public static class ChallengeScene
     static readonly string[] Subjects = { "Matematicas", "Fisica", "Geografia", "Literatura", "Cultura", "Electricidad" };
 
     /// <summary>
-    /// The board, laid out as the classic one: Casilla_0 (CentralBox, start) in the middle of a ring
-    /// Casilla_1..12, with spokes to 1, 4, 7 and 10; a teleport pair 13 (off 3) and 14 (off 10); a sea crossing
-    /// to the island 17-19-18, boarded on the boat squares 15 (between 6 and 17) and 16 (between 11 and 18).
-    /// Every square lies on a loop, so a locked square (passed over at no cost) never cuts the others off; and
+    /// The squares of the board, laid out as the classic one (Rigs.Board). Every square lies on a loop, so a locked square (passed over at no cost) never cuts the others off; and
     /// every loop holds a square that never locks and costs a move (the centre, or the Dices squares 6 and 12),
     /// so a walk over locked, teleport and boat squares always ends.
     /// </summary>
@@ -47,7 +44,7 @@ public static class ChallengeScene
         game.hud = Rigs.Hud(1);
         game.avatars = Rigs.Avatars();
         game.characters = Rigs.GameCharacters(null);
-        game.casillas = Board();
+        game.casillas = Rigs.Board(Squares);
         game.matFisca = Make.Material("Fisica");
         game.matBiologia = Make.Material("Biologia");
         game.lockedGoodBox = Make.Material("LockedGood");
@@ -112,39 +109,5 @@ public static class ChallengeScene
         Make.Button(popup.transform, "Button_Yes", end._EXIT_GAME, "Sí");
         Make.Button(popup.transform, "Button_No", end.HidePopup, "No");
         Make.Set(end, "popupQuitConfirmation", popup);
-    }
-
-    static Transform Board()
-    {
-        Transform board = Make.Go("Casillas").transform;
-        var c = new Casilla[Squares.GetLength(0)];
-        for (int i = 0; i < c.Length; i++)
-            c[i] = Rigs.Square(board, "Casilla_" + i, Position(i), Squares[i, 0], Squares[i, 1]);
-        for (int i = 1; i <= 12; i++) Rigs.Link(c[i], c[i % 12 + 1]);
-        foreach (int i in new[] { 1, 4, 7, 10 }) Rigs.Link(c[0], c[i]);
-        // A teleport's first link is the square it stands by, the second its partner.
-        Rigs.Link(c[3], c[13]);
-        Rigs.Link(c[10], c[14]);
-        Rigs.Link(c[13], c[14]);
-        Rigs.Link(c[6], c[15]);
-        Rigs.Link(c[15], c[17]);
-        Rigs.Link(c[11], c[16]);
-        Rigs.Link(c[16], c[18]);
-        Rigs.Link(c[17], c[19]);
-        Rigs.Link(c[19], c[18]);
-        return board;
-    }
-
-    static Vector3 Position(int i)
-    {
-        if (i == 0) return Vector3.zero;
-        if (i <= 12)
-        {
-            float a = (i - 1) * Mathf.PI * 2 / 12;
-            return new Vector3(Mathf.Sin(a) * 12, 0, Mathf.Cos(a) * 12);
-        }
-        Vector3[] outer = { new Vector3(14, 0, 2), new Vector3(-14, 0, -2), new Vector3(16, 0, -10), new Vector3(-8, 0, 14),
-            new Vector3(24, 0, -4), new Vector3(-10, 0, 22), new Vector3(12, 0, 20) };
-        return outer[i - 13];
     }
 }

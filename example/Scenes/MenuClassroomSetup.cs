@@ -48,20 +48,20 @@ public static class MenuClassroomSetup
         Make.Text(s1, "Title", "Modo aula");
 
         // Players: the less/plus panel and the older one-button-a-count row (2..6)
-        m.numOfPlayers = LessPlus(s1, "Panel_Players", 2, 6, 1, 2, "", Rigs.Call(m, "SetNumOfPlayerByButton"));
+        m.numOfPlayers = Rigs.LessPlus(s1, "Panel_Players", 2, 6, 1, 2, "", Rigs.Call(m, "SetNumOfPlayerByButton"));
         GameObject row = Make.Ui("NumPlayersButtons", s1);
         m.numPlayersButtons = Enumerable.Range(2, 5)
             .Select(n => Make.Button(row.transform, "Button_" + n, Rigs.Call(m, "_SelectNumPlayers", n), "" + n)).ToArray();
 
         // Time per question, 10 s steps; its value label is questionsTime. The older less/more buttons that
         // the script still sets stay hidden: the panel's own buttons step the value.
-        m.timePerRound = LessPlus(s1, "Panel_Time", 10, 150, 10, 40, "s", Rigs.Call(m, "_MoreTime"));
+        m.timePerRound = Rigs.LessPlus(s1, "Panel_Time", 10, 150, 10, 40, "s", Rigs.Call(m, "_MoreTime"));
         m.questionsTime = m.timePerRound.transform.Find("Value").GetComponent<Text>();
         m.lessTime = OldButton(m.timePerRound.transform, "Button_LessTime", m._LessTime);
         m.moreTime = OldButton(m.timePerRound.transform, "Button_MoreTime", m._MoreTime);
 
         // Cells: limits set by the chosen questions (ChangeCellsLimits)
-        m.numOfCells = LessPlus(s1, "Panel_Cells", 0, 0, 1, 0, "casillas", Rigs.Call(m, "SetNumOfCells"));
+        m.numOfCells = Rigs.LessPlus(s1, "Panel_Cells", 0, 0, 1, 0, "casillas", Rigs.Call(m, "SetNumOfCells"));
         m.lessCells = OldButton(m.numOfCells.transform, "Button_LessCells", m._LessCells);
         m.moreCells = OldButton(m.numOfCells.transform, "Button_MoreCells", m._MoreCells);
         m.cellsText = m.numOfCells.transform.Find("Value").GetComponent<Text>();
@@ -135,29 +135,6 @@ public static class MenuClassroomSetup
         m.helpers.position = new Vector3(1100, 0, 0);
 
         m.canvasDebugQuestions = Viewer(canvas, m);
-    }
-
-    /// <summary>A less/plus panel: Button_Less and Button_Plus step the value and then call changed; Value and
-    /// MaxMin show it.</summary>
-    static LessPlusPanelController LessPlus(Transform parent, string name, float min, float max, float step, float value,
-        string unit, UnityEngine.Events.UnityAction changed)
-    {
-        GameObject panel = Make.Ui(name, parent);
-        LessPlusPanelController lp = panel.AddComponent<LessPlusPanelController>();
-        Button less = Make.Button(panel.transform, "Button_Less", lp.Decrease, "-");
-        less.onClick.AddListener(changed);
-        Button plus = Make.Button(panel.transform, "Button_Plus", lp.Increase, "+");
-        plus.onClick.AddListener(changed);
-        Make.Set(lp, "buttonLess", less);
-        Make.Set(lp, "buttonPlus", plus);
-        Make.Set(lp, "textValue", Make.Text(panel.transform, "Value"));
-        Make.Set(lp, "textMaxMin", Make.Text(panel.transform, "MaxMin"));
-        Make.Set(lp, "minValue", min);
-        Make.Set(lp, "maxValue", max);
-        Make.Set(lp, "increaseValue", step);
-        Make.Set(lp, "defaultValue", value);
-        Make.Set(lp, "unit", unit);
-        return lp;
     }
 
     /// <summary>An older arrow button (hidden) with its Animator.</summary>

@@ -79,9 +79,9 @@ public static class MenuScene
         Menu.languageSelection = lang;
         Menu.panelLanguageSelection = Make.Ui("PanelLanguageSelection", lang.transform);
         Transform pl = Menu.panelLanguageSelection.transform;
-        Menu.switchButtonFISLanguage = Switch(pl, "Switch_FIS");
+        Menu.switchButtonFISLanguage = Rigs.Switch(pl, "Switch_FIS", true);
         Menu.bioLanguageSelection = Make.Text(pl, "Label_FIS");
-        Menu.switchButtonGEOLanguage = Switch(pl, "Switch_GEO");
+        Menu.switchButtonGEOLanguage = Rigs.Switch(pl, "Switch_GEO", true);
         Menu.geoLanguageSelection = Make.Text(pl, "Label_GEO");
         Make.Text(pl, "Hint", "Español / English");
         Make.Button(pl, "Button_Accept", Menu._CLOSE_LANGUAGE_SELECTION, "Aceptar");
@@ -140,21 +140,6 @@ public static class MenuScene
         Make.Go("ClassicModeData").AddComponent<ClassicModeData>();
         Make.Go("ChallengeModeData").AddComponent<ChallengeModeData>();
         Make.Go("ClassroomModeData").AddComponent<ClassroomModeData>();
-    }
-
-    static SwitchButton Switch(Transform parent, string name)
-    {
-        Slider slider = Make.Slider(parent, name);
-        Image front = Make.Image(slider.transform, "Front");
-        SwitchButton sb = slider.gameObject.AddComponent<SwitchButton>();
-        Make.Set(sb, "on", Make.Sprite("SwitchOn"));
-        Make.Set(sb, "off", Make.Sprite("SwitchOff"));
-        Make.Set(sb, "switchButton", slider);
-        Make.Set(sb, "frontImage", front);
-        Make.Set(sb, "defaultState", true);
-        Button b = slider.gameObject.AddComponent<Button>();
-        b.onClick.AddListener(sb.SwitchValue);
-        return sb;
     }
 
     static XMLParseManager.Tema T(string tema, string temaIng)
