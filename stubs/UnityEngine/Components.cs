@@ -27,7 +27,6 @@ namespace UnityEngine
     }
 
     public class Texture : Object { }
-    public class Texture2D : Texture { }
     public class Sprite : Object { }
 
     public class Material : Object
@@ -121,7 +120,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition;
         public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
     }
 
@@ -143,7 +141,6 @@ namespace UnityEngine
         internal string name, tagName;
         public float normalizedTime { get; internal set; }
         public bool IsTag(string tag) { return tagName == tag; }
-        public bool IsName(string state) { return name == state; }
     }
 
     public class Animator : Behaviour
@@ -166,7 +163,6 @@ namespace UnityEngine
         }
         public void SetTrigger(string name) { Triggers.Add(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public void Rebind() { CurrentState = null; bools.Clear(); Triggers.Clear(); }
         public void StopPlayback() { }

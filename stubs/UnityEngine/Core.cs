@@ -87,12 +87,11 @@ namespace UnityEngine
             JsonElement e;
             return Values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
-    public enum KeyCode { None, Escape, Return, Space }
+
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {

@@ -15,7 +15,6 @@ namespace UnityEngine
         static readonly List<GameObject> all = new List<GameObject>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<Component> awakeQueue = new List<Component>();
-        static readonly List<Pending> scheduled = new List<Pending>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static int loading;
         static string pendingLevel;
@@ -53,7 +52,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject g in all.ToList()) DestroyNow(g);
-            all.Clear(); destroyQueue.Clear(); awakeQueue.Clear(); scheduled.Clear(); Errors.Clear();
+            all.Clear(); destroyQueue.Clear(); awakeQueue.Clear(); Errors.Clear();
             pendingLevel = null; loading = 0; now = 0; levelLoadTime = 0; FrameCount = 0; LoadedLevel = "";
             QuitRequested = false; mouseDown = null; keyDown = null; PointerOver = null;
         }
@@ -100,8 +99,6 @@ namespace UnityEngine
             foreach (Behaviour b in live) if (Runs(b)) Call(b, "Update");
             foreach (MonoBehaviour m in live.OfType<MonoBehaviour>().ToList()) RunInvokes(m);
             foreach (MonoBehaviour m in live.OfType<MonoBehaviour>().ToList()) RunRoutines(m);
-            foreach (Pending p in scheduled.ToList())
-                if (Due(p.at)) { scheduled.Remove(p); Guard(p.action); }
             foreach (Behaviour b in live) if (Runs(b)) Call(b, "LateUpdate");
             mouseDown = null;
             keyDown = null;
@@ -205,8 +202,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Schedule(float seconds, Action action) { scheduled.Add(new Pending(null, now + seconds, 0) { action = action }); }
-
         // ---- reflection calls ----
 
         static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
@@ -278,10 +273,8 @@ namespace UnityEngine
         internal class Pending
         {
             public readonly string method;
-            public double at;
-            public readonly float repeat;
-            public Action action;
-            public Pending(string method, double at, float repeat) { this.method = method; this.at = at; this.repeat = repeat; }
+            public readonly double at;
+            public Pending(string method, double at) { this.method = method; this.at = at; }
         }
 
         static void RunInvokes(MonoBehaviour m)
@@ -289,7 +282,7 @@ namespace UnityEngine
             foreach (Pending p in m.invokes.ToList())
             {
                 if (m.destroyed || !m.invokes.Contains(p) || !Due(p.at)) continue;
-                if (p.repeat > 0) p.at += p.repeat; else m.invokes.Remove(p);
+                m.invokes.Remove(p);
                 MethodInfo mi = Methods(m.GetType(), p.method).FirstOrDefault(x => x.GetParameters().Length == 0);
                 if (mi == null) Debug.LogError("Trying to Invoke method: " + m.GetType().Name + "." + p.method + " couldn't be called.");
                 else Invoke(m, mi, null, false);

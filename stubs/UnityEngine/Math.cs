@@ -9,15 +9,11 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 down { get { return new Vector3(0, -1, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 back { get { return new Vector3(0, 0, -1); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-        public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -45,7 +41,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
@@ -84,7 +79,6 @@ namespace UnityEngine
             float s = (float)Math.Sin(h);
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
-        public static Quaternion AngleAxis(float angle, Vector3 axis) { return Axis(axis.normalized, angle); }
         public static Quaternion Euler(float x, float y, float z) { return Axis(Vector3.up, y) * Axis(Vector3.right, x) * Axis(Vector3.forward, z); }
         public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
@@ -144,14 +138,10 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1) { }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
-        public static Color blue { get { return new Color(0, 0, 1); } }
         public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public static Color grey { get { return gray; } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static bool operator ==(Color x, Color y) { return Math.Abs(x.r - y.r) < 1e-5f && Math.Abs(x.g - y.g) < 1e-5f && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
         public override bool Equals(object o) { return o is Color c && this == c; }
@@ -166,15 +156,9 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
-        public static float Abs(float f) { return Math.Abs(f); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
     }
@@ -187,7 +171,6 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         /// <summary>Floats: both ends included.</summary>
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 
     public struct Ray

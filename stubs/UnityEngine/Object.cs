@@ -30,14 +30,12 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object o) { if (Alive(o)) Engine.QueueDestroy(o); }
-        public static void Destroy(Object o, float t) { if (Alive(o)) Engine.Schedule(t, () => Destroy(o)); }
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject g = o as GameObject ?? (o as Component)?.gameObject;
             if (g != null) g.transform.root.gameObject.keep = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T copy = (T)Engine.Clone(original, null);
@@ -46,7 +44,6 @@ namespace UnityEngine
             t.rotation = rotation;
             return copy;
         }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
         public static T FindObjectOfType<T>() where T : Object
         {
             return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
@@ -136,7 +133,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
@@ -208,27 +204,19 @@ namespace UnityEngine
         {
             MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var co = Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
-            if (co != null) co.methodName = methodName;
-            return co;
+            return Engine.StartRoutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
         }
-        public void StopCoroutine(string methodName) { routines.ForEach(r => { if (r.handle.methodName == methodName) r.handle.done = true; }); }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void StopCoroutine(IEnumerator e) { routines.ForEach(r => { if (r.stack.Contains(e)) r.handle.done = true; }); }
         public void StopAllCoroutines() { routines.ForEach(r => r.handle.done = true); }
 
-        public void Invoke(string methodName, float time) { invokes.Add(new Engine.Pending(methodName, Time.time + time, 0)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new Engine.Pending(methodName, Time.time + time, repeatRate)); }
+        public void Invoke(string methodName, float time) { invokes.Add(new Engine.Pending(methodName, Time.time + time)); }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(p => p.method == methodName); }
         public bool IsInvoking(string methodName) { return invokes.Any(p => p.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
     }
 
     public sealed class Coroutine
     {
         internal bool done;
-        internal string methodName;
     }
 
     public class Transform : Component, IEnumerable
@@ -267,7 +255,6 @@ namespace UnityEngine
             Vector3 s = lossyScale, l = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
         public void LookAt(Vector3 point) { LookAt(point, Vector3.up); }
@@ -276,9 +263,6 @@ namespace UnityEngine
             Vector3 d = point - position;
             if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void Rotate(Vector3 euler) { localRot = localRot * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 v) { position += rotation * v; }
 
         public Transform parent { get { return parentRef; } set { SetParent(value, true); } }
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -303,9 +287,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }
-        public int GetSiblingIndex() { return parentRef == null ? 0 : parentRef.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (parentRef != null) { parentRef.children.Remove(this); parentRef.children.Add(this); } }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentRef) if (t == p) return true; return false; }
 
         /// <summary>A child path such as "A/B"; inactive children count.</summary>
         public Transform Find(string path)
@@ -318,7 +299,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         internal IEnumerable<Transform> SelfAndDescendants(bool includeInactive)
         {
