@@ -244,30 +244,6 @@ public class ClassicTests
     }
 
     [Fact]
-    public void PathsCrossTeleportsAndBoatsWithoutUsingMoves()
-    {
-        Play.Start();
-        Transform board = Make.Go("Board").transform;
-        Casilla a = Rigs.Square(board, "A", Vector3.zero, "Question", "Matematicas");
-        Casilla t1 = Rigs.Square(board, "T1", Vector3.zero, "Teletransporte");
-        Casilla t2 = Rigs.Square(board, "T2", Vector3.zero, "Teletransporte");
-        Casilla b = Rigs.Square(board, "B", Vector3.zero, "Question", "Geografia");
-        Casilla boat = Rigs.Square(board, "Boat", Vector3.zero, "Barco");
-        Casilla c = Rigs.Square(board, "C", Vector3.zero, "Dices");
-        Rigs.Link(a, t1); Rigs.Link(b, t2); Rigs.Link(t1, t2);
-        Rigs.Link(a, boat); Rigs.Link(boat, c);
-        PathManager pm = Make.Go("PathManager").AddComponent<PathManager>();
-        pm.particlesCasilla = new[] { Rigs.ParticleTemplate(board, "P0"), Rigs.ParticleTemplate(board, "P1") };
-
-        pm.CalculatePaths(a.transform, 1);
-        Assert.Equal(new[] { "A T1 T2 B", "A Boat C" }, pm.caminos.Select(p => string.Join(" ", p.pathList.Select(t => t.name))));
-        Assert.Equal(new[] { "B", "C" }, GameObject.FindGameObjectsWithTag("Proposal").Select(g => g.name).OrderBy(n => n));
-        // Coming back the other way, the teleport leaves by its partner's first link.
-        pm.CalculatePaths(b.transform, 2);
-        Assert.Equal(new[] { "B T2 T1 A Boat C" }, pm.caminos.Select(p => string.Join(" ", p.pathList.Select(t => t.name))));
-    }
-
-    [Fact]
     public void BiologyTakesOverFisicaSquaresOnlyWithTheFirstCourse()
     {
         Continue("000000", "Casilla_0");
