@@ -69,12 +69,6 @@ public static class MenuClassicSetup
         GameObject setup = Make.Go("ClassicSetup");
         Transform canvas = Make.Ui("Canvas", setup.transform).transform;
         Transform stage = Make.Go("Stage", setup.transform).transform;
-        Rigs.SelectCharacters(stage, m).position = new Vector3(1100, 0, 0);
-        m.placeForCharacter.position = new Vector3(1001, 108, -6);
-        m.menuClassicMode2 = Rigs.CharacterSelectScreen(canvas, "CharacterSelect", m, "_ContinueToPlayerName", "_BackTurns");
-        m.menuClassicMode2Name = Rigs.NameScreen(canvas, "PlayerName", m, "_ContinueToTurns", "_BackTurns");
-        m.menuClassicMode3 = Rigs.TurnsScreen(canvas, stage, m, "_ThrowDices", "_BackToCharactersSelect", "_StartGame");
-        m.turnsCharacters.position = new Vector3(1200, 0, 0);
-        m.helpers.position = new Vector3(1100, 0, 0);
+        (m.menuClassicMode2, m.menuClassicMode2Name, m.menuClassicMode3) = Rigs.CharacterScreens(canvas, stage, m);
     }
 }

@@ -126,13 +126,7 @@ public static class MenuClassroomSetup
 
         // Characters, names and turns, as in the classic set-up
         Transform stage = Make.Go("Stage", root).transform;
-        Rigs.SelectCharacters(stage, m).position = new Vector3(1100, 0, 0);
-        m.placeForCharacter.position = new Vector3(1001, 108, -6);
-        m.menuClassroomMode2 = Rigs.CharacterSelectScreen(canvas, "CharacterSelect", m, "_ContinueToPlayerName", "_BackTurns");
-        m.menuClassroomMode2Name = Rigs.NameScreen(canvas, "PlayerName", m, "_ContinueToTurns", "_BackTurns");
-        m.menuClassroomMode3 = Rigs.TurnsScreen(canvas, stage, m, "_ThrowDices", "_BackToCharactersSelect", "_StartGame");
-        m.turnsCharacters.position = new Vector3(1200, 0, 0);
-        m.helpers.position = new Vector3(1100, 0, 0);
+        (m.menuClassroomMode2, m.menuClassroomMode2Name, m.menuClassroomMode3) = Rigs.CharacterScreens(canvas, stage, m);
 
         m.canvasDebugQuestions = Viewer(canvas, m);
     }
