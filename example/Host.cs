@@ -109,13 +109,20 @@ public static class Host
         return "";
     }
 
-    /// <summary>Every active Text with its path.</summary>
+    /// <summary>Every active Text, then every active TextMesh and playing ParticleSystem, with its path.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
         foreach (GameObject root in Engine.Roots.Where(r => r.activeInHierarchy))
             foreach (Text t in root.GetComponentsInChildren<Text>())
                 if (t.enabled) sb.Append(PathOf(t.transform)).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
+        foreach (GameObject root in Engine.Roots.Where(r => r.activeInHierarchy))
+            foreach (TextMesh t in root.GetComponentsInChildren<TextMesh>())
+                if (t.enabled) sb.Append(PathOf(t.transform)).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
+        // A square marked by two paths holds two "Particles" objects; its line shows once.
+        foreach (string path in Engine.Roots.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<ParticleSystem>())
+            .Where(p => p.isPlaying).Select(p => PathOf(p.transform)).Distinct())
+            sb.Append(path).Append(": (particles)\n");
         return sb.ToString();
     }
 }

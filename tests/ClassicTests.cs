@@ -123,6 +123,9 @@ public class ClassicTests
         // The roll marks the ends of the paths that PathManager computed, each the roll long.
         List<string> marked = Roll();
         int roll = int.Parse(Game.characters[Current.idCharacter - 1].Find("Model/Dado/Number").GetComponent<TextMesh>().text);
+        string shown = Host.Show();
+        Assert.Contains("/Model/Dado/Number: " + roll + "\n", shown);
+        Assert.Equal(marked, shown.Split('\n').Select(l => l.Split('/')).Where(l => l.Length == 3 && l[2] == "Particles: (particles)").Select(l => l[1]).OrderBy(n => n));
         List<PathManager.Path> paths = Game.GetComponent<PathManager>().caminos;
         Assert.Equal(marked, paths.Select(p => p.pathList.Last().name).Distinct().OrderBy(n => n));
         foreach (PathManager.Path p in paths)

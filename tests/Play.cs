@@ -10,12 +10,12 @@ public static class Play
 {
     public static string Prefs;
 
-    /// <summary>A fresh start: new prefs file (unless kept), a fixed seed, 0_Menu loaded.</summary>
+    /// <summary>A fresh start: new empty prefs file (unless kept), a fixed seed, 0_Menu loaded.</summary>
     public static void Start(int seed = 1, bool keepPrefs = false)
     {
         if (!keepPrefs || Prefs == null)
         {
-            Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N") + ".json");
+            Prefs = Path.GetTempFileName();
         }
         Engine.Log = TextWriter.Null;
         Host.Start(Prefs, seed);
