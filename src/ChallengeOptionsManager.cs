@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Toggles the challenge mode's map view, settings panel and exit confirmation. Each panel locks
-/// dice rolling while it is open and unlocks it again when closed.
+/// dice rolling and pauses the countdown while it is open, and undoes both when closed.
 /// </summary>
 public class ChallengeOptionsManager : MonoBehaviour
 {
@@ -72,6 +72,7 @@ public class ChallengeOptionsManager : MonoBehaviour
         // AllowRowTheDice is handled by another component on this same GameObject, which
         // SendMessage reaches.
         SendMessage("AllowRowTheDice", false);
+        SendMessage("SetPause", true);
         
         AudioManager.instance.PlayFxButton();
 
@@ -105,6 +106,7 @@ public class ChallengeOptionsManager : MonoBehaviour
         exitButton.SetActive(true);
         canvasHUD.SetActive(true);
         SendMessage("AllowRowTheDice", true);
+        SendMessage("SetPause", false);
         AudioManager.instance.PlayFxButton();
 
         gameLight.enabled = true;
@@ -124,6 +126,7 @@ public class ChallengeOptionsManager : MonoBehaviour
         canvasConfig.SetActive(true);
         canvasOptions.SetActive(false);
         SendMessage("AllowRowTheDice", false);
+        SendMessage("SetPause", true);
         AudioManager.instance.PlayFxButton();
     }
 
@@ -132,6 +135,7 @@ public class ChallengeOptionsManager : MonoBehaviour
         canvasConfig.SetActive(false);
         canvasOptions.SetActive(true);
         SendMessage("AllowRowTheDice", true);
+        SendMessage("SetPause", false);
         AudioManager.instance.PlayFxButton();
     }
 
@@ -144,6 +148,7 @@ public class ChallengeOptionsManager : MonoBehaviour
         canvasHUD.SetActive(false);
         popupExit.SetActive(true);
         SendMessage("AllowRowTheDice", false);
+        SendMessage("SetPause", true);
         AudioManager.instance.PlayFxButton();
     }
 
@@ -157,6 +162,7 @@ public class ChallengeOptionsManager : MonoBehaviour
         canvasHUD.SetActive(true);
         popupExit.SetActive(false);
         SendMessage("AllowRowTheDice", true);
+        SendMessage("SetPause", false);
         AudioManager.instance.PlayFxButton();
     }
 

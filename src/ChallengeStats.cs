@@ -34,7 +34,7 @@ public class ChallengeStats : MonoBehaviour {
 
 	/// <summary>
 	/// Builds the courses suffix, e.g. 1º and 3º selected gives " (1º, " + "3º, ", and the trailing
-	/// ", " is cut before "de la ESO.)".
+	/// ", " is cut before " de la ESO.)", giving " (1º, 3º de la ESO.)".
 	/// </summary>
 	string GetCoursesText(){
 		int cursos = 0;
@@ -50,7 +50,7 @@ public class ChallengeStats : MonoBehaviour {
 
 		// Remove(Length-2) assumes the text ends in ", ". With no course selected the text is " ("
 		// and the cut leaves an empty string.
-		return  txt.Remove(txt.Length-2) + "de la ESO.)";
+		return  txt.Remove(txt.Length-2) + " de la ESO.)";
 	}
 
 	/// <summary>

@@ -119,6 +119,11 @@ public class ChallengeTests
     {
         StartGame(1, false);
         ChallengeModeManager game = Game;
+        float time = game.timeRemaining;
+        Play.Do("click Canvas_Options/Button_Map", "wait 2");
+        Assert.Equal(time, game.timeRemaining);
+        Play.Do("click Canvas_Options/Button_Map_Back", "wait 1");
+        Assert.True(game.timeRemaining < time);
 
         Casilla right = Move("Question", "Canvas_Question");
         Play.Do(Answer("Canvas_Question", true), "wait 3");
@@ -159,13 +164,43 @@ public class ChallengeTests
     }
 
     [Fact]
-    public void WithEveryQuestionSquareLockedAWalkStillEndsOnSquaresThatNeverLock()
+    public void WithEverySquareLockedTheCentralSquareStartsTheRoundOfSixAndTheEnd()
     {
         StartGame(null, false);
-        foreach (Casilla c in Game.casillas.GetComponentsInChildren<Casilla>().Where(c => c.boxType.Contains("Question"))) c.boxType = "Locked";
-        ChallengePathManager paths = Game.GetComponent<ChallengePathManager>();
-        paths.CalculatePaths(Game.casillas.Find("Casilla_0"), 1);
-        Assert.Equal(new[] { "Casilla_0", "Casilla_12", "Casilla_6" }, paths.caminos.Select(p => p.pathList.Last().name).Distinct().OrderBy(n => n));
+        ChallengeModeManager game = Game;
+        Casilla[] lockable = game.casillas.GetComponentsInChildren<Casilla>().Where(c => c.boxType.Contains("Question")).ToArray();
+        Assert.Equal(146, lockable.Length);
+        foreach (Casilla c in lockable)
+        {
+            ChallengeModeData.instance.player.casillaActual = c.name;
+            game.animateAnswerCharacter(true, c.boxSubType);
+            Play.Do("wait 2.6");
+        }
+        Assert.All(lockable, c => Assert.Equal("Locked", c.boxType));
+        ChallengeModeData.instance.player.casillaActual = "Casilla_0";
+
+        // Walks over locked squares end on Casilla_0 or a Dices square (which rolls again), until Casilla_0 is reached.
+        GameObject round = Play.Find("Canvas_QuestionsRound");
+        for (int turn = 0; turn < 30 && !round.activeSelf; turn++)
+        {
+            for (int i = 0; i < 40 && !(bool)Make.Get(game, "canThrowDice"); i++) Play.Do("wait 0.5");
+            Play.Do("tap " + Host.PathOf(game.characters[0].Find("Model/Dado/Model")), "wait 2");
+            Transform target = GameObject.FindGameObjectsWithTag("Proposal").Select(g => g.transform).OrderBy(t => t.position.magnitude).First();
+            Assert.Contains(target.GetComponent<Casilla>().boxType, new[] { "CentralBox", "Dices" });
+            Play.Do("tap " + Host.PathOf(target));
+            for (int i = 0; i < 60 && !round.activeSelf && !(bool)Make.Get(game, "canThrowDice"); i++) Play.Do("wait 0.5");
+        }
+        Assert.True(round.activeSelf);
+        foreach (string subject in new[] { "Matematicas", "Fisica", "Geografia", "Literatura", "Cultura", "Electricidad" })
+        {
+            Assert.Equal(subject, Make.Get(round.GetComponent<ChallengeQuestionsManager>(), "myBoxSubType"));
+            Play.Do(Answer("Canvas_QuestionsRound", true), "wait 2.6");
+        }
+        Assert.Equal("¡Has completado todas las casillas!", Play.Get<Text>("Canvas_TimeOver/TextEndMatch").text);
+        Play.Do("click Canvas_TimeOver/Button_Continue", "wait 1.5");
+        Assert.True(Play.Find("Canvas_EndGame").activeSelf);
+        Assert.Equal("152 / 152 (100%)", Play.Get<Text>("Canvas_EndGame/TextoTotal").text);
+        Assert.Empty(Play.Exceptions());
     }
 
     [Fact]
@@ -187,7 +222,7 @@ public class ChallengeTests
         Assert.Equal("0 / 6 (0%)", Play.Get<Text>("Canvas_EndGame/TorresTotal").text);
         Assert.Equal("---", Play.Get<Text>("Canvas_EndGame/Torres/Matematicas").text);
         Assert.Equal("25", Play.Get<Text>("Canvas_EndGame/Puntos").text);
-        Assert.StartsWith("Ana (1º", Play.Get<Text>("Canvas_EndGame/PlayerInfo").text);
+        Assert.Equal("Ana (1º de la ESO.)", Play.Get<Text>("Canvas_EndGame/PlayerInfo").text);
         Assert.StartsWith("01:", Play.Get<Text>("Canvas_EndGame/GameTime").text);
         Assert.Equal(0, PlayerPrefs.GetInt("GameCreated", 1));
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Scene 2_ChallengeMode_PC, built in code: the GameController (ChallengeModeManager, ChallengePathManager,
 /// ChallengeStats, ChallengeOptionsManager, EndChallengeMode), the HUD token Ficha1, the score and the
-/// right/wrong counters, the countdown, the time-over panel, six characters, the board, the game camera, the
+/// right/wrong counters, the countdown, the time-over panel, six characters, the board of 146 squares that lock, the game camera, the
 /// question canvases and selector, options, config, map, the infographic video, the end screen with its
 /// stats and quit popup, the particle prefabs and the start panel.
 /// </summary>
@@ -14,20 +14,58 @@ public static class ChallengeScene
     static readonly string[] Subjects = { "Matematicas", "Fisica", "Geografia", "Literatura", "Cultura", "Electricidad" };
 
     /// <summary>
-    /// The squares of the board, laid out as the classic one (Rigs.Board). Every square lies on a loop, so a locked square (passed over at no cost) never cuts the others off; and
-    /// every loop holds a square that never locks and costs a move (the centre, or the Dices squares 6 and 12),
-    /// so a walk over locked, teleport and boat squares always ends.
+    /// The board: Casilla_0 (CentralBox) in the middle, four spokes out to the Dices squares Casilla_1..4 that
+    /// split a ring into four arcs. The spokes hold 12 squares that lock and the arcs 24 or 25, 146 in all as
+    /// LockBox and the central square count them: 120 Question squares (20 a subject, Fisica ones for
+    /// BIO_PERCENT) and 26 CheeseQuestion squares. A Dices square follows every sixth of them along a spoke or
+    /// an arc. Casilla_0 and the Dices squares never lock and cost a move; every loop and every fork passes
+    /// through one of them, so a walk over locked squares ends and finds few paths.
     /// </summary>
-    static readonly string[,] Squares =
+    static Transform Board()
     {
-        { "CentralBox", "" },
-        { "Question", "Matematicas" }, { "CheeseQuestion", "Matematicas" }, { "Question", "Fisica" },
-        { "CheeseQuestion", "Fisica" }, { "Question", "Geografia" }, { "Dices", "" },
-        { "CheeseQuestion", "Geografia" }, { "Question", "Literatura" }, { "CheeseQuestion", "Literatura" },
-        { "Question", "Fisica" }, { "CheeseQuestion", "Cultura" }, { "Dices", "" },
-        { "Teletransporte", "" }, { "Teletransporte", "" }, { "Barco", "" }, { "Barco", "" },
-        { "Question", "Electricidad" }, { "Question", "Cultura" }, { "CheeseQuestion", "Electricidad" },
-    };
+        const float radius = 48;
+        Transform board = Make.Go("Casillas").transform;
+        Casilla centre = Rigs.Square(board, "Casilla_0", Vector3.zero, "CentralBox");
+        Casilla[] junctions = Enumerable.Range(0, 4).Select(j => Rigs.Square(board, "Casilla_" + (j + 1), Ring(radius, j), "Dices")).ToArray();
+        int[] counts = { 0, 0, 0 }; // Dices, Question and CheeseQuestion squares made
+        for (int j = 0; j < 4; j++)
+        {
+            int from = j;
+            Chain(board, centre, junctions[j], 12, t => Ring(radius * t, from), counts);
+            Chain(board, junctions[j], junctions[(j + 1) % 4], j % 2 == 0 ? 24 : 25, t => Ring(radius, from + t), counts);
+        }
+        return board;
+    }
+
+    /// <summary>The point at `quarter` quarter turns round a circle of that radius.</summary>
+    static Vector3 Ring(float radius, float quarter)
+    {
+        return new Vector3(Mathf.Sin(quarter * Mathf.PI / 2) * radius, 0, Mathf.Cos(quarter * Mathf.PI / 2) * radius);
+    }
+
+    /// <summary>Links `from` to `to` through `count` squares that lock, placed at(t) for t in (0, 1), with a Dices
+    /// square after every sixth one that is not the last. A square locks as a CheeseQuestion square when its
+    /// number k among the 146 has k * 26 % 146 under 26, else as a Question square; each kind takes the six
+    /// subjects in turn.</summary>
+    static void Chain(Transform board, Casilla from, Casilla to, int count, System.Func<float, Vector3> at, int[] counts)
+    {
+        int total = count + (count - 1) / 6;
+        Casilla previous = from;
+        for (int i = 1; i <= total; i++)
+        {
+            string name = "Casilla_" + (5 + counts[0] + counts[1] + counts[2]);
+            Casilla c;
+            if (i % 7 == 0) { c = Rigs.Square(board, name, at(i / (total + 1f)), "Dices"); counts[0]++; }
+            else
+            {
+                int kind = (counts[1] + counts[2]) * 26 % 146 < 26 ? 2 : 1;
+                c = Rigs.Square(board, name, at(i / (total + 1f)), kind == 2 ? "CheeseQuestion" : "Question", Subjects[counts[kind]++ % 6]);
+            }
+            Rigs.Link(previous, c);
+            previous = c;
+        }
+        Rigs.Link(previous, to);
+    }
 
     public static void Build()
     {
@@ -44,7 +82,7 @@ public static class ChallengeScene
         game.hud = Rigs.Hud(1);
         game.avatars = Rigs.Avatars();
         game.characters = Rigs.GameCharacters(null);
-        game.casillas = Rigs.Board(Squares);
+        game.casillas = Board();
         game.matFisca = Make.Material("Fisica");
         game.matBiologia = Make.Material("Biologia");
         game.lockedGoodBox = Make.Material("LockedGood");
