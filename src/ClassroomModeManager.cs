@@ -11,6 +11,10 @@ public class ClassroomModeManager : MonoBehaviour
 	public Transform hud;
 	public Sprite[] avatars;
 	public Transform[] characters;
+	/// <summary>
+	/// One board a map, indexed by ClassroomModeData.mapType; the chosen one becomes casillas.
+	/// </summary>
+	public Transform[] tableros;
 	public Transform casillas;
 
 	public GameObject gameCamera;
@@ -31,11 +35,17 @@ public class ClassroomModeManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fills the HUD slots by turn order and puts every character on Casilla_0. Slots above
-	/// numPlayers are destroyed.
+	/// Shows only the chosen map's board, fills the HUD slots by turn order and puts every character
+	/// on its Casilla_0. Slots above numPlayers are destroyed.
 	/// </summary>
 	void SetUpGame()
 	{
+		for (int m = 0; m < tableros.Length; m++)
+		{
+			tableros[m].gameObject.SetActive(m == ClassroomModeData.instance.mapType);
+		}
+		casillas = tableros[ClassroomModeData.instance.mapType];
+
 		for (int i = 1; i <= 6; i++)
 		{
 			if (i <= ClassroomModeData.instance.numPlayers)
@@ -106,15 +116,14 @@ public class ClassroomModeManager : MonoBehaviour
 		Transform character = characters[ClassroomModeData.instance.players[idPlayerTurn].idCharacter - 1];
 		faceAnim = character.Find("Model").GetComponentInChildren<FaceAnimator>();
 
-		// Options HUD and pause button of this turn
-		SendMessage("ShowOptionsHUD");
-		SendMessage("ShowPauseButton");
-
 		casillas.Find("Casilla_" + ClassroomModeData.instance.players[idPlayerTurn].casillaActual.ToString()).SendMessage("ExecuteBox", character.gameObject);
 	}
 
 	public void DoQuestion()
 	{
+		// Options HUD and pause button while the question runs, the question unpaused
+		SendMessage("ShowOptionsHUD");
+		SendMessage("_Resume");
 		canvasQuestion.SetActive(true);
 		canvasQuestion.SendMessage("DoQuestion");
 
@@ -127,6 +136,8 @@ public class ClassroomModeManager : MonoBehaviour
 	/// </summary>
 	public void DoReboundQuestion()
 	{
+		SendMessage("ShowOptionsHUD");
+		SendMessage("_Resume");
 		canvasQuestion.SetActive(true);
 		canvasQuestion.SendMessage("DoReboundQuestion");
 
@@ -152,6 +163,9 @@ public class ClassroomModeManager : MonoBehaviour
 			AudioManager.instance.PlayFxWrongAnswer();
 
 		AudioManager.instance.StopFxClock();
+
+		SendMessage("HideOptionsHUD");
+		SendMessage("HidePauseResumeButtons");
 
 		StartCoroutine(ContinueAfterQuestion(acierto));
 	}

@@ -138,6 +138,7 @@ public class ClassroomOptionsManager : MonoBehaviour {
 		backMapButton.SetActive (false);
 		configButton.SetActive (true);
 		exitButton.SetActive (true);
+		canvasHUD.SetActive (true);
 
 		// LOGIC
 		canvasQuestions.gamePausedByMap = false;
@@ -212,6 +213,7 @@ public class ClassroomOptionsManager : MonoBehaviour {
 		mapButton.SetActive (true);
 		configButton.SetActive (true);
 		exitButton.SetActive (true);
+		canvasHUD.SetActive (true);
 
 		popupExit.SetActive (false);
 

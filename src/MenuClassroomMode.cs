@@ -275,6 +275,7 @@ public class MenuClassroomMode : MonoBehaviour
                 _LessTime();
                 break;
         }
+        timePerRound.SetMinValue(minTime);
 
 
         print("a ChangeCellsLimits");
@@ -323,6 +324,7 @@ public class MenuClassroomMode : MonoBehaviour
                 _LessTime();
                 break;
         }
+        timePerRound.SetMinValue(minTime);
         print("b ChangeCellsLimits");
         ChangeCellsLimits(preguntasEscogidas);
     }
@@ -350,7 +352,7 @@ public class MenuClassroomMode : MonoBehaviour
 
     public void _MoreTime()
     {
-        // The time is taken from the slider value, without the minTime limit applied by _LessTime.
+        // The time is taken from the stepper value, which can't go below minTime.
         ClassroomModeData.instance.questionsTime = (int)timePerRound.value;
 
         AudioManager.instance.PlayFxButton();

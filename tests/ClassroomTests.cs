@@ -77,14 +77,17 @@ public class ClassroomTests
         Assert.Equal("36", Text(S1 + "QuestionsSelected"));
         Assert.Equal(9, Data.cells);
 
-        // Time: two players go down to 10 s; five players raise it to their 30 s minimum
-        Play.Do("click " + S1 + "Panel_Time/Button_Less", "click " + S1 + "Panel_Time/Button_Less", "click " + S1 + "Panel_Time/Button_Less");
-        Assert.Equal(10, Data.questionsTime);
-        Play.Do("click " + S1 + "NumPlayersButtons/Button_5");
+        // Time: three players can't go below 20 s, five not below 30 s
+        Play.Do("click " + S1 + "Panel_Players/Button_Plus", "click " + S1 + "Panel_Time/Button_Less", "click " + S1 + "Panel_Time/Button_Less");
+        Assert.Equal(20, Data.questionsTime);
+        Assert.False(Play.Find(S1 + "Panel_Time/Button_Less").activeSelf);
+        Play.Do("click " + S1 + "Panel_Players/Button_Plus", "click " + S1 + "Panel_Players/Button_Plus");
         Assert.Equal(30, Data.questionsTime);
-        Assert.Equal("30s", Text(S1 + "Panel_Time/Value"));
+        Assert.Equal("30 s", Text(S1 + "Panel_Time/Value"));
+        Assert.False(Play.Find(S1 + "Panel_Time/Button_Less").activeSelf);
         Assert.Equal("Mín: 5 / Máx: 5", Text(S1 + "Panel_Cells/MaxMin"));
-        Play.Do("click " + S1 + "NumPlayersButtons/Button_2", "click " + S1 + "Panel_Cells/Button_Less");
+        Play.Do("click " + S1 + "Panel_Players/Button_Less", "click " + S1 + "Panel_Players/Button_Less", "click " + S1 + "Panel_Players/Button_Less",
+            "click " + S1 + "Panel_Cells/Button_Less");
         Assert.Equal(8, Data.cells);
 
         // Continue on the map screen needs a map
@@ -100,7 +103,9 @@ public class ClassroomTests
         Assert.False(Xml.cursos[1].asignaturas[0].temas[0].selected);
         Assert.Equal(Turn(1).name, Text("Canvas_HUD/Ficha1/PlayerName"));
         Assert.Null(Host.Find("Canvas_HUD/Ficha3"));
-        Assert.Equal(2, Play.Find("Casillas/Casilla_0/Positions").transform.Cast<Transform>().Count(p => p.childCount == 1));
+        // The second map's board is played on, the others are hidden
+        Assert.Equal(2, Play.Find("Casillas_Map1/Casilla_0/Positions").transform.Cast<Transform>().Count(p => p.childCount == 1));
+        Assert.False(Play.Find("Casillas_Map0").activeSelf || Play.Find("Casillas_Map2").activeSelf);
         Assert.Empty(Play.Exceptions());
     }
 
@@ -110,6 +115,11 @@ public class ClassroomTests
         Open();
         Play.Do("click " + S1 + "Courses/Button_Course1", "click " + S1 + "Buttons_Asignaturas/Button_Matematicas",
             "toggle " + Topics1 + "Matematicas/Content/0_Numeros");
+    }
+
+    static bool OptionsShown()
+    {
+        return new[] { "Canvas_Options", Options + "Button_Pause", Options + "Button_Resume" }.Any(p => Play.Find(p).activeSelf);
     }
 
     static Transform Character(ClassroomModeData.Player p)
@@ -128,6 +138,7 @@ public class ClassroomTests
         // A right answer moves that player one cell on
         Assert.Equal("40", Text("Canvas_Question/Clock/CountDown"));
         Answer(true);
+        Assert.False(OptionsShown());
         Play.Do("wait 3");
         Assert.Equal(1, first.casillaActual);
         Assert.Equal("Casilla_1", Character(first).parent.parent.parent.name);
@@ -153,7 +164,9 @@ public class ClassroomTests
         Assert.True(Play.Find("MapCamera").activeSelf);
         Assert.False(Play.Find("Canvas_Question").activeSelf);
         Assert.NotNull(GameObject.Find("Canvas_HUD_Mapa/Ficha/FICHA_MAPA"));
-        Play.Do("click " + Options + "Button_Map_Back", "click " + Options + "Button_Config", "wait 2");
+        Play.Do("click " + Options + "Button_Map_Back");
+        Assert.True(Play.Find("Canvas_HUD").activeSelf);
+        Play.Do("click " + Options + "Button_Config", "wait 2");
         Assert.True(Play.Find("Canvas_Config").activeSelf);
         Play.Do("click Canvas_Config/Button_Back", "click " + Options + "Button_Exit", "wait 2");
         Assert.True(Play.Find(Options + "PopUp_Exit").activeSelf);
@@ -179,6 +192,7 @@ public class ClassroomTests
         Assert.True(Play.Find("Canvas_EndGame").activeSelf);
         Assert.Equal("Podium1", Character(first).parent.parent.parent.name);
         Assert.Equal("Podium2", Character(second).parent.parent.parent.name);
+        Assert.False(OptionsShown());
         Play.Do("click Canvas_EndGame/Button_Exit", "wait 2");
         Assert.Equal("0_Menu", Application.loadedLevelName);
         Assert.Empty(Play.Exceptions());

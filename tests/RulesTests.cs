@@ -171,7 +171,7 @@ public class RulesTests
     {
         public readonly List<string> got = new List<string>();
         void ShowOptionsHUD() { got.Add("ShowOptionsHUD"); }
-        void ShowPauseButton() { got.Add("ShowPauseButton"); }
+        void _Resume() { } void HideOptionsHUD() { } void HidePauseResumeButtons() { }
         void ShowEndClassroomMode() { got.Add("ShowEndClassroomMode"); }
     }
 
@@ -186,7 +186,7 @@ public class RulesTests
         Make.Go("Transition").AddComponent<Transition>();
         Xml();
         ClassroomModeData data = Make.Go("ClassroomModeData").AddComponent<ClassroomModeData>();
-        data.numPlayers = 2; data.cells = cells; data.questionsTime = 10;
+        data.numPlayers = 2; data.cells = cells; data.questionsTime = 10; data.mapType = 0;
         data.cursosSeleccionados = new[] { true, false, false, false };
         data.SetPlayers(2);
         for (int i = 0; i < 2; i++) { data.players[i].name = "P" + (i + 1); data.players[i].idCharacter = i + 1; data.players[i].turn = i + 1; }
@@ -200,8 +200,8 @@ public class RulesTests
         gm.hud = Rigs.Hud(6);
         gm.avatars = Rigs.Avatars();
         gm.characters = Rigs.GameCharacters(null, false);
-        gm.casillas = Make.Go("Casillas").transform;
-        for (int i = 0; i < cells; i++) Rigs.Square<CasillaAula>(gm.casillas, "Casilla_" + i, new Vector3(0, 0, 3 * i));
+        gm.tableros = new[] { Make.Go("Casillas").transform };
+        for (int i = 0; i < cells; i++) Rigs.Square<CasillaAula>(gm.tableros[0], "Casilla_" + i, new Vector3(0, 0, 3 * i));
         gm.canvasQuestion = Rigs.QuestionCanvas<ClassroomQuestionsManager>("Canvas_Question", gm, "_ReceiveAnswer").gameObject;
         Engine.EndLoad();
 

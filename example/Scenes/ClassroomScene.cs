@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Scene 3_ClassroomMode, built in code: the GameController (ClassroomModeManager, ClassroomOptionsManager,
-/// EndClassroomMode), the HUD, six characters, the straight board Casilla_0..Casilla_47, the game camera and
+/// EndClassroomMode), the HUD, six characters, the three maps' boards Casillas_Map0..2, the game camera and
 /// player lights, the question canvas, options (with pause and resume), config, map, the three podiums of the
 /// end screen and the start panel.
 /// </summary>
@@ -23,7 +23,7 @@ public static class ClassroomScene
         game.hud = Rigs.Hud(6);
         game.avatars = Rigs.Avatars();
         game.characters = Rigs.GameCharacters(null, false);
-        game.casillas = Board();
+        game.tableros = new[] { Board(0), Board(1), Board(2) };
 
         ClassroomQuestionsManager questions = Rigs.QuestionCanvas<ClassroomQuestionsManager>("Canvas_Question", game, "_ReceiveAnswer");
         questions.colorClockPause = Color.gray;
@@ -47,10 +47,10 @@ public static class ClassroomScene
         Rigs.StartPanel(game);
     }
 
-    /// <summary>The board: Casilla_0..Casilla_47 in a straight line, each a CasillaAula.</summary>
-    static Transform Board()
+    /// <summary>The board of map n, "Casillas_Map{n}": Casilla_0..Casilla_47 in a straight line, each a CasillaAula.</summary>
+    static Transform Board(int n)
     {
-        Transform board = Make.Go("Casillas").transform;
+        Transform board = Make.Go("Casillas_Map" + n).transform;
         for (int i = 0; i < Cells; i++) Rigs.Square<CasillaAula>(board, "Casilla_" + i, new Vector3(0, 0, i * 3));
         return board;
     }

@@ -47,9 +47,9 @@ public static class MenuClassroomSetup
         Transform s1 = first.transform;
         Make.Text(s1, "Title", "Modo aula");
 
-        // Players: the less/plus panel and the older one-button-a-count row (2..6)
+        // Players: the less/plus panel and the older one-button-a-count row (2..6), hidden
         m.numOfPlayers = Rigs.LessPlus(s1, "Panel_Players", 2, 6, 1, 2, "", Rigs.Call(m, "SetNumOfPlayerByButton"));
-        GameObject row = Make.Ui("NumPlayersButtons", s1);
+        GameObject row = Make.Ui("NumPlayersButtons", s1, false);
         m.numPlayersButtons = Enumerable.Range(2, 5)
             .Select(n => Make.Button(row.transform, "Button_" + n, Rigs.Call(m, "_SelectNumPlayers", n), "" + n)).ToArray();
 
