@@ -171,7 +171,9 @@ public class RulesTests
     {
         public readonly List<string> got = new List<string>();
         void ShowOptionsHUD() { got.Add("ShowOptionsHUD"); }
-        void _Resume() { } void HideOptionsHUD() { } void HidePauseResumeButtons() { }
+        void _Resume() { }
+        void HideOptionsHUD() { }
+        void HidePauseResumeButtons() { }
         void ShowEndClassroomMode() { got.Add("ShowEndClassroomMode"); }
     }
 
