@@ -113,14 +113,13 @@ public static class Host
     public static string Show()
     {
         var sb = new StringBuilder();
-        foreach (GameObject root in Engine.Roots.Where(r => r.activeInHierarchy))
-            foreach (Text t in root.GetComponentsInChildren<Text>())
-                if (t.enabled) sb.Append(PathOf(t.transform)).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
-        foreach (GameObject root in Engine.Roots.Where(r => r.activeInHierarchy))
-            foreach (TextMesh t in root.GetComponentsInChildren<TextMesh>())
-                if (t.enabled) sb.Append(PathOf(t.transform)).Append(": ").Append(t.text.Replace("\n", " ")).Append('\n');
+        List<GameObject> roots = Engine.Roots.Where(r => r.activeInHierarchy).ToList();
+        var texts = roots.SelectMany(r => r.GetComponentsInChildren<Text>()).Where(t => t.enabled).Select(t => (t.transform, t.text))
+            .Concat(roots.SelectMany(r => r.GetComponentsInChildren<TextMesh>()).Where(t => t.enabled).Select(t => (t.transform, t.text)));
+        foreach ((Transform transform, string text) in texts)
+            sb.Append(PathOf(transform)).Append(": ").Append(text.Replace("\n", " ")).Append('\n');
         // A square marked by two paths holds two "Particles" objects; its line shows once.
-        foreach (string path in Engine.Roots.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<ParticleSystem>())
+        foreach (string path in roots.SelectMany(r => r.GetComponentsInChildren<ParticleSystem>())
             .Where(p => p.isPlaying).Select(p => PathOf(p.transform)).Distinct())
             sb.Append(path).Append(": (particles)\n");
         return sb.ToString();

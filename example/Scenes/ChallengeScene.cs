@@ -27,12 +27,12 @@ public static class ChallengeScene
         Transform board = Make.Go("Casillas").transform;
         Casilla centre = Rigs.Square(board, "Casilla_0", Vector3.zero, "CentralBox");
         Casilla[] junctions = Enumerable.Range(0, 4).Select(j => Rigs.Square(board, "Casilla_" + (j + 1), Ring(radius, j), "Dices")).ToArray();
-        int[] counts = { 0, 0, 0 }; // Dices, Question and CheeseQuestion squares made
+        int[] made = { 0, 0 }; // Question and CheeseQuestion squares made
         for (int j = 0; j < 4; j++)
         {
             int from = j;
-            Chain(board, centre, junctions[j], 12, t => Ring(radius * t, from), counts);
-            Chain(board, junctions[j], junctions[(j + 1) % 4], j % 2 == 0 ? 24 : 25, t => Ring(radius, from + t), counts);
+            Chain(board, centre, junctions[j], 12, t => Ring(radius * t, from), made);
+            Chain(board, junctions[j], junctions[(j + 1) % 4], j % 2 == 0 ? 24 : 25, t => Ring(radius, from + t), made);
         }
         return board;
     }
@@ -47,19 +47,20 @@ public static class ChallengeScene
     /// square after every sixth one that is not the last. A square locks as a CheeseQuestion square when its
     /// number k among the 146 has k * 26 % 146 under 26, else as a Question square; each kind takes the six
     /// subjects in turn.</summary>
-    static void Chain(Transform board, Casilla from, Casilla to, int count, System.Func<float, Vector3> at, int[] counts)
+    static void Chain(Transform board, Casilla from, Casilla to, int count, System.Func<float, Vector3> at, int[] made)
     {
         int total = count + (count - 1) / 6;
         Casilla previous = from;
         for (int i = 1; i <= total; i++)
         {
-            string name = "Casilla_" + (5 + counts[0] + counts[1] + counts[2]);
+            string name = "Casilla_" + board.childCount;
+            Vector3 position = at(i / (total + 1f));
             Casilla c;
-            if (i % 7 == 0) { c = Rigs.Square(board, name, at(i / (total + 1f)), "Dices"); counts[0]++; }
+            if (i % 7 == 0) c = Rigs.Square(board, name, position, "Dices");
             else
             {
-                int kind = (counts[1] + counts[2]) * 26 % 146 < 26 ? 2 : 1;
-                c = Rigs.Square(board, name, at(i / (total + 1f)), kind == 2 ? "CheeseQuestion" : "Question", Subjects[counts[kind]++ % 6]);
+                int kind = (made[0] + made[1]) * 26 % 146 < 26 ? 1 : 0;
+                c = Rigs.Square(board, name, position, kind == 1 ? "CheeseQuestion" : "Question", Subjects[made[kind]++ % 6]);
             }
             Rigs.Link(previous, c);
             previous = c;
