@@ -133,7 +133,7 @@ public class ChallengeModeManager : MonoBehaviour
                         // "Fisica$".
                         currentCasilla.boxSubType = currentCasilla.boxSubType + "$";
                     }
-                    else if (casillaFisicaCounter <= ChallengeModeData.BIO_PERCENT * 4)
+                    else if (casillaFisicaCounter < ChallengeModeData.BIO_PERCENT * 4)
                     {
                         currentCasilla.GetComponent<Renderer>().material = matBiologia;
                         //Añadimos el $ para el caso de fácil para que sepa que es fisica de base pero que le tiene que
@@ -157,10 +157,12 @@ public class ChallengeModeManager : MonoBehaviour
                     {
                         //ponerlo todo a bio
                         currentCasilla.GetComponent<Renderer>().material = matBiologia;
+                        currentCasilla.boxSubType = currentCasilla.boxSubType + "$";
                     }
                     else if (quesitoFisicaCounter <= ChallengeModeData.BIO_PERCENT / 2)
                     {
                         currentCasilla.GetComponent<Renderer>().material = matBiologia;
+                        currentCasilla.boxSubType = currentCasilla.boxSubType + "$";
                         //PARA DIFICIL
                         print("pongo bio en " + currentCasilla);
                     }

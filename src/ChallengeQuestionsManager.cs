@@ -405,7 +405,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 		{
 			if (button.tag == "Right_Answer")
 			{
-				button.GetComponent<Image>().color = colorRightAnswer;
+				button.GetComponent<Image>().color = colorRightAnswerNotSelected;
 				break;
 			}
 		}

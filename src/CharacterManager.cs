@@ -143,6 +143,8 @@ public class CharacterManager : MonoBehaviour {
 		transform.eulerAngles = characterRotation;
 		Camera.main.GetComponent<Animator>().enabled = false;
 		Camera.main.transform.parent= transform;
+		// Advances past the landing boat square, as MoveCharacterToTeleporter does past the teleporter.
+		i++;
 		TravelPath(pathList);
 		
 	}

@@ -98,7 +98,7 @@ public class ClassicModeManager : MonoBehaviour
                         child.boxSubType += "$";
                     }
 
-                    else if (casillaFisicaCounter <= ClassicModeData.BIO_PERCENT * 4)
+                    else if (casillaFisicaCounter < ClassicModeData.BIO_PERCENT * 4)
                     {
                         child.GetComponent<Renderer>().material = matBiologia;
                         child.boxSubType += "$";
@@ -118,11 +118,13 @@ public class ClassicModeManager : MonoBehaviour
                     if (ClassicModeData.BIO_PERCENT == 4)
                     {
                         child.GetComponent<Renderer>().material = matBiologia;
+                        child.boxSubType += "$";
                     }
 
                     else if (quesitoFisicaCounter <= ClassicModeData.BIO_PERCENT / 2)
                     {
                         child.GetComponent<Renderer>().material = matBiologia;
+                        child.boxSubType += "$";
                         print("pongo bio en " + child);
                     }
 
@@ -729,6 +731,9 @@ public class ClassicModeManager : MonoBehaviour
                 // Se reproduce un vídeo... CHAPUZAS
                 if (Application.loadedLevelName.Contains("PC"))
                     StartCoroutine(movieManager.PlayVideo());
+                // Without the video, the last question that its end would send follows at once.
+                else
+                    DoLastQuestion();
 
             }
             // 2 o menos aciertos

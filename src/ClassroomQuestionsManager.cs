@@ -425,10 +425,10 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 	public void CountDown(){
 		
-		// While gamePausedByMap is set, the tick neither updates nor reschedules, so the chain
-		// stops until CountDown is called again. With only gamePaused set, it keeps ticking every
-		// second without counting down.
-		if (!gamePausedByMap) {
+		// While gamePausedByMap is set, or once the question is answered or timed out (its buttons
+		// are off), the tick neither updates nor reschedules, so the chain stops until CountDown is
+		// called again. With only gamePaused set, it keeps ticking every second without counting down.
+		if (!gamePausedByMap && answers_Texts [0].transform.parent.GetComponent<Button> ().interactable) {
 
 			if (!gamePaused) {
 				countdownNumber--;

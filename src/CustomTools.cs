@@ -145,7 +145,7 @@ public class CustomTools  {
 				{
 					using (StreamReader sr = new StreamReader(response.GetResponseStream()))
 					{
-						char[] cs = new char[10];
+						char[] cs = new char[1024];
 						sr.Read(cs, 0, cs.Length);
 						foreach (char ch in cs)
 						{

@@ -172,7 +172,7 @@ public class MenuChallengeMode : MonoBehaviour {
     }
 
     void Update () {
-        if (enableRaycasts) {
+        if (enableRaycasts && menuChallengeMode2.activeSelf) {
             if (Input.GetMouseButtonDown(0)) {
                 ray = challengeCamera.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
 

@@ -215,7 +215,7 @@ public class MenuClassicMode : MonoBehaviour
 
     void Update()
     {
-        if (enableRaycasts)
+        if (enableRaycasts && menuClassicMode2.activeSelf)
         {
             if (Input.GetMouseButtonDown(0))
             {
@@ -334,9 +334,8 @@ public class MenuClassicMode : MonoBehaviour
         {
             menuClassicMode2Name.SetActive(false);
             menuClassicMode2.SetActive(true);
-            // This lowers the camera by a fixed offset only; it does not restore
-            // cameraPositonPlayersSelection.
-            classicCamera.transform.position -= new Vector3(0, 10, 0);
+            classicCamera.transform.position = cameraPositonPlayersSelection;
+            classicCamera.transform.eulerAngles = cameraRotationPlayersSelection;
 
             characterForName.parent = characterForNameOriginalPos;
             characterForName.localPosition = Vector3.zero;

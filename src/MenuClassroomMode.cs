@@ -894,7 +894,7 @@ public class MenuClassroomMode : MonoBehaviour
 
     private void Update()
     {
-        if (enableRaycasts)
+        if (enableRaycasts && menuClassroomMode2.activeSelf)
         {
             if (Input.GetMouseButtonDown(0))
             {
@@ -1026,7 +1026,8 @@ public class MenuClassroomMode : MonoBehaviour
             menuClassroomMode2Name.SetActive(false);
             menuClassroomMode2.SetActive(true);
 
-            classroomCamera.transform.position -= new Vector3(0, 10, 0);
+            classroomCamera.transform.position = new Vector3(1000, 1, -12);
+            classroomCamera.transform.eulerAngles = Vector3.zero;
 
             characterForName.parent = characterForNameOriginalPos;
 

@@ -291,6 +291,7 @@ public class MenuManager : MonoBehaviour {
 	void BackToMain(){
 		languageSelection.SetActive (false);
 		mainMenu.SetActive (true);
+		bgSpriteRenderer.sprite = bgSprite1;
 		Transition.instance.Fade("FadeIN");
 		// This reaches RestoreMode on every component of this GameObject that defines it.
 		SendMessage("RestoreMode");

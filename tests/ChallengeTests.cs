@@ -99,7 +99,7 @@ public class ChallengeTests
     {
         ToSetup();
         Play.Do("toggle " + S1 + "Courses/Toggle_1ESO", "click " + S1 + "Button_Continue", "tap ChallengeSetup/Stage/Characters/Character2/2",
-            "click " + S2 + "CharacterSelect/Button_Next");
+            "click " + S2 + "CharacterSelect/Button_Next", "tap ChallengeSetup/Stage/Characters/Character3/3");
         Assert.NotNull(Host.Find("ChallengeSetup/Stage/PlaceForCharacter/Model"));
         Play.Do("click " + S2 + "PlayerName/Button_Back");
         Assert.True(Play.Find(S2 + "CharacterSelect").activeSelf);
@@ -119,6 +119,8 @@ public class ChallengeTests
     {
         StartGame(1, false);
         ChallengeModeManager game = Game;
+        // Course 1 asks biology on the physics squares, cheese ones too
+        Assert.All(game.casillas.GetComponentsInChildren<Casilla>().Where(c => c.boxSubType.StartsWith("Fisica")), c => Assert.Equal("Fisica$", c.boxSubType));
         float time = game.timeRemaining;
         Play.Do("click Canvas_Options/Button_Map", "wait 2");
         Assert.Equal(time, game.timeRemaining);

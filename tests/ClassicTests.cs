@@ -114,6 +114,23 @@ public class ClassicTests
     }
 
     [Fact]
+    public void BackFromTheNameScreenGivesTheSelectViewAndTheChosenCharacterBack()
+    {
+        Play.Start();
+        Play.Do("click Canvas/MainMenu/Button_Clasico", "wait 2", "click Canvas/LanguageSelection/PanelLanguageSelection/Button_Accept", "wait 1",
+            "toggle modoClasico/Canvas/Courses/Toggle_1ESO", "click modoClasico/Canvas/Button_Continue",
+            "tap ClassicSetup/Stage/Characters/Character2/2", "click ClassicSetup/Canvas/CharacterSelect/Button_Next",
+            "tap ClassicSetup/Stage/Characters/Character4/4", "click ClassicSetup/Canvas/PlayerName/Button_Back");
+        MenuClassicMode m = Play.Get<MenuClassicMode>("MenuManager");
+        Transform camera = Play.Find("ClassicCamera").transform;
+        Assert.Equal((m.cameraPositonPlayersSelection, m.cameraRotationPlayersSelection), (camera.position, camera.eulerAngles));
+        Assert.NotNull(Host.Find("ClassicSetup/Stage/Characters/Character2/Model"));
+        Play.Do("click ClassicSetup/Canvas/CharacterSelect/Button_Next", "click ClassicSetup/Canvas/PlayerName/Button_Next");
+        Assert.Equal(2, Players[0].idCharacter);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void PlayRollsMovesAsksAndPassesTheTurn()
     {
         SetUp();
@@ -247,12 +264,26 @@ public class ClassicTests
     }
 
     [Fact]
+    public void ABoatCrossingSailsToTheIslandsBoatSquareAndWalksOn()
+    {
+        Continue("000000", "Casilla_6");
+        Play.Do("click Canvas_Start/Button_Start");
+        List<string> marked = Roll();
+        List<PathManager.Path> paths = Game.GetComponent<PathManager>().caminos;
+        string end = marked.First(n => paths.First(p => p.pathList.Last().name == n).pathList.Any(t => t.name == "Casilla_16"));
+        Transform character = Game.characters[Current.idCharacter - 1];
+        Play.Do("tap Casillas/" + end);
+        WaitUntil(() => character.parent != null && Host.PathOf(character.parent).StartsWith("Casillas/" + end + "/Positions/"), 20);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void BiologyTakesOverFisicaSquaresOnlyWithTheFirstCourse()
     {
         Continue("000000", "Casilla_0");
         Casilla[] fisica = Game.casillas.GetComponentsInChildren<Casilla>().Where(s => s.boxSubType.StartsWith("Fisica")).ToArray();
         Assert.All(fisica.Where(s => s.boxType == "Question"), s => Assert.Equal(("Fisica$", "Biologia"), (s.boxSubType, s.GetComponent<Renderer>().sharedMaterial.name)));
-        Assert.All(fisica.Where(s => s.boxType == "CheeseQuestion"), s => Assert.Equal(("Fisica", "Biologia"), (s.boxSubType, s.GetComponent<Renderer>().sharedMaterial.name)));
+        Assert.All(fisica.Where(s => s.boxType == "CheeseQuestion"), s => Assert.Equal(("Fisica$", "Biologia"), (s.boxSubType, s.GetComponent<Renderer>().sharedMaterial.name)));
         foreach (var (courses, percent) in new[] { (new[] { true, false, false, false }, 4), (new[] { true, true, true, true }, 2), (new[] { false, true, true, true }, 0) })
         {
             ClassicModeData.instance.cursosSeleccionados = courses;

@@ -93,7 +93,14 @@ public class ClassroomTests
         // Continue on the map screen needs a map
         Play.Do("click " + S1 + "Button_Continue");
         Assert.False(Play.Get<Button>("modoAula/Canvas/MenuClassroomMode1Map/Button_Continue").interactable);
-        Play.Do("click modoAula/Canvas/MenuClassroomMode1Map/Button_Back");
+        // Back from the name screen gives the select view and the chosen character back
+        Play.Do("click modoAula/Canvas/MenuClassroomMode1Map/Button_Map1", "click modoAula/Canvas/MenuClassroomMode1Map/Button_Continue",
+            "tap modoAula/Stage/Characters/Character2/2", "click modoAula/Canvas/CharacterSelect/Button_Next",
+            "tap modoAula/Stage/Characters/Character4/4", "click modoAula/Canvas/PlayerName/Button_Back");
+        Transform camera = Play.Find("ClassroomCamera").transform;
+        Assert.Equal((new Vector3(1000, 1, -12), Vector3.zero), (camera.position, camera.eulerAngles));
+        Assert.NotNull(Host.Find("modoAula/Stage/Characters/Character2/Model"));
+        Play.Do("click modoAula/Canvas/CharacterSelect/Button_Back", "click modoAula/Canvas/MenuClassroomMode1Map/Button_Back");
         ToBoard();
 
         Assert.Equal("3_ClassroomMode", Application.loadedLevelName);
@@ -172,12 +179,18 @@ public class ClassroomTests
         Assert.True(Play.Find(Options + "PopUp_Exit").activeSelf);
         Play.Do("click " + Options + "PopUp_Exit/Button_No", "wait 0.5");
         Assert.Equal("31", Text("Canvas_Question/Clock/CountDown"));
+        Assert.True(Play.Find("Canvas_HUD").activeSelf);
+        // An answer given under the config panel: closing it restarts no finished clock
+        Play.Do("click " + Options + "Button_Config");
         Answer(true);
+        Play.Do("click Canvas_Config/Button_Back");
 
         // A time-out rebounds too
         Play.Do("wait 5");
         question = Text("Canvas_Question/Question");
-        Play.Do("wait 40", "wait 4");
+        Play.Do("wait 10");
+        Assert.Equal("30", Text("Canvas_Question/Clock/CountDown"));
+        Play.Do("wait 30", "wait 4");
         Assert.Equal(question, Text("Canvas_Question/Question"));
         Assert.Equal(5, game.rebote);
         Answer(true);
