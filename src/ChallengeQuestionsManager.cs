@@ -131,15 +131,15 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				icon.sprite = icons[asignatura];
 			}
 			int tema = 0;
-			bool flag = false;
+			bool temaSeleccionado = false;
 			// Keeps drawing random topics until a selected one appears; a subject with no selected
 			// topic hangs here.
-			while (!flag)
+			while (!temaSeleccionado)
 			{
 				tema = Random.Range(0, xml.cursos[curso].asignaturas[asignatura].temas.Length);
 				if (xml.cursos[curso].asignaturas[asignatura].temas[tema].selected)
 				{
-					flag = true;
+					temaSeleccionado = true;
 				}
 			}
 			int question = 0;
@@ -170,15 +170,15 @@ public class ChallengeQuestionsManager : MonoBehaviour
 					yield return null;
 				}
 			}
-			// Builds a random permutation of 1..4 by rejection; list[j] names which source answer
+			// Builds a random permutation of 1..4 by rejection; numbers[j] names which source answer
 			// goes into on-screen slot j, e.g. [3,1,4,2] puts answer1 in slot 1.
-			List<int> list = new List<int>();
-			while (list.Count < 4)
+			List<int> numbers = new List<int>();
+			while (numbers.Count < 4)
 			{
-				int num = Random.Range(1, 5);
-				if (!list.Contains(num))
+				int v = Random.Range(1, 5);
+				if (!numbers.Contains(v))
 				{
-					list.Add(num);
+					numbers.Add(v);
 				}
 			}
 			ResetButtonColors();
@@ -186,7 +186,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 			for (int j = 0; j < 4; j++)
 			{
 				string text = "";
-				switch (list[j])
+				switch (numbers[j])
 				{
 				case 1:
 					text = xml.cursos[curso].asignaturas[asignatura].temas[tema].questions[question].answer1;
@@ -205,7 +205,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				// Answer slot 1 of the source question is always the correct one; its shuffled
 				// position is recorded by tagging the parent button, which every _Receive* method
 				// and HighlightRightAnswerNotSelected read back.
-				answers_Texts[j].transform.parent.tag = ((list[j] != 1) ? "Untagged" : "Right_Answer");
+				answers_Texts[j].transform.parent.tag = (numbers[j] == 1) ? "Right_Answer" : "Untagged";
 			}
 			// The asked question is removed from the pool so it is not repeated; once the pool is
 			// empty the next call reloads it.
@@ -255,13 +255,13 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				yield return null;
 			}
 		}
-		List<int> list = new List<int>();
-		while (list.Count < 4)
+		List<int> numbers = new List<int>();
+		while (numbers.Count < 4)
 		{
-			int num = Random.Range(1, 5);
-			if (!list.Contains(num))
+			int v = Random.Range(1, 5);
+			if (!numbers.Contains(v))
 			{
-				list.Add(num);
+				numbers.Add(v);
 			}
 		}
 		ResetButtonColors();
@@ -269,7 +269,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 		for (int j = 0; j < 4; j++)
 		{
 			string text = "";
-			switch (list[j])
+			switch (numbers[j])
 			{
 			case 1:
 				text = xml.cultureQuestions[question].answer1;
@@ -285,7 +285,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				break;
 			}
 			answers_Texts[j].text = text;
-			answers_Texts[j].transform.parent.tag = ((list[j] != 1) ? "Untagged" : "Right_Answer");
+			answers_Texts[j].transform.parent.tag = (numbers[j] == 1) ? "Right_Answer" : "Untagged";
 		}
 		xml.cultureQuestions.RemoveAt(question);
 		countdownNumber = 40;
@@ -328,13 +328,13 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				yield return null;
 			}
 		}
-		List<int> list = new List<int>();
-		while (list.Count < 4)
+		List<int> numbers = new List<int>();
+		while (numbers.Count < 4)
 		{
-			int num = Random.Range(1, 5);
-			if (!list.Contains(num))
+			int v = Random.Range(1, 5);
+			if (!numbers.Contains(v))
 			{
-				list.Add(num);
+				numbers.Add(v);
 			}
 		}
 		ResetButtonColors();
@@ -342,7 +342,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 		for (int j = 0; j < 4; j++)
 		{
 			string text = "";
-			switch (list[j])
+			switch (numbers[j])
 			{
 			case 1:
 				text = xml.electricityQuestions[question].answer1;
@@ -358,7 +358,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				break;
 			}
 			answers_Texts[j].text = text;
-			answers_Texts[j].transform.parent.tag = ((list[j] != 1) ? "Untagged" : "Right_Answer");
+			answers_Texts[j].transform.parent.tag = (numbers[j] == 1) ? "Right_Answer" : "Untagged";
 		}
 		xml.electricityQuestions.RemoveAt(question);
 		countdownNumber = 40;
@@ -373,22 +373,22 @@ public class ChallengeQuestionsManager : MonoBehaviour
 		// Stops the countdown first, so a timeout cannot fire after an answer has already been
 		// given.
 		CancelInvoke("CountDown");
-		bool flag = button.tag == "Right_Answer";
+		bool tagCorrect = button.tag == "Right_Answer";
 		// With FORCE_FIRST_RIGHT_ANSWER, the button whose name contains "1" is scored as correct,
 		// whatever tag it carries.
 		if (FORCE_FIRST_RIGHT_ANSWER)
 		{
-			flag = button.name.Contains("1");
+			tagCorrect = button.name.Contains("1");
 		}
-		gameManager.animateAnswerCharacter(flag, myBoxSubType);
-		button.GetComponent<Image>().color = ((!flag) ? colorWrongAnswer : colorRightAnswer);
+		gameManager.animateAnswerCharacter(tagCorrect, myBoxSubType);
+		button.GetComponent<Image>().color = tagCorrect ? colorRightAnswer : colorWrongAnswer;
 		for (int i = 0; i < 4; i++)
 		{
 			answers_Texts[i].transform.parent.GetComponent<Button>().interactable = false;
 		}
 		// Cleared after reporting, so a later TimeOut on this canvas passes an empty subtype.
 		myBoxSubType = "";
-		if (!flag)
+		if (!tagCorrect)
 		{
 			HighlightRightAnswerNotSelected();
 		}
@@ -400,8 +400,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 	/// </summary>
 	private void HighlightRightAnswerNotSelected()
 	{
-		Button[] array = answerButtons;
-		foreach (Button button in array)
+		foreach (Button button in answerButtons)
 		{
 			if (button.tag == "Right_Answer")
 			{
@@ -419,7 +418,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 	{
 		countdownNumber--;
 		CountDown_Text.text = countdownNumber.ToString();
-		FillingObject.fillAmount = (float)countdownNumber / 40f;
+		FillingObject.fillAmount = countdownNumber / 40f;
 		if (countdownNumber == 5)
 		{
 			SetTimerColor(Color.red);
@@ -454,7 +453,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 	/// </summary>
 	private void TimeOut()
 	{
-		switch (base.transform.name)
+		switch (transform.name)
 		{
 		case "Canvas_Question":
 			gameManager.animateAnswerCharacter(false, myBoxSubType);
@@ -535,13 +534,13 @@ public class ChallengeQuestionsManager : MonoBehaviour
 			iconBorder.color = color;
 			icon.color = color;
 			int tema = 0;
-			bool flag = false;
-			while (!flag)
+			bool temaSeleccionado = false;
+			while (!temaSeleccionado)
 			{
 				tema = Random.Range(0, xml.cursos[curso].asignaturas[asignatura].temas.Length);
 				if (xml.cursos[curso].asignaturas[asignatura].temas[tema].selected)
 				{
-					flag = true;
+					temaSeleccionado = true;
 				}
 			}
 			int question = 0;
@@ -565,13 +564,13 @@ public class ChallengeQuestionsManager : MonoBehaviour
 					yield return null;
 				}
 			}
-			List<int> list = new List<int>();
-			while (list.Count < 4)
+			List<int> numbers = new List<int>();
+			while (numbers.Count < 4)
 			{
-				int num = Random.Range(1, 5);
-				if (!list.Contains(num))
+				int v = Random.Range(1, 5);
+				if (!numbers.Contains(v))
 				{
-					list.Add(num);
+					numbers.Add(v);
 				}
 			}
 			ResetButtonColors();
@@ -579,7 +578,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 			for (int j = 0; j < 4; j++)
 			{
 				string text = "";
-				switch (list[j])
+				switch (numbers[j])
 				{
 				case 1:
 					text = xml.cursos[curso].asignaturas[asignatura].temas[tema].questions[question].answer1;
@@ -595,7 +594,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 					break;
 				}
 				answers_Texts[j].text = text;
-				answers_Texts[j].transform.parent.tag = ((list[j] != 1) ? "Untagged" : "Right_Answer");
+				answers_Texts[j].transform.parent.tag = (numbers[j] == 1) ? "Right_Answer" : "Untagged";
 			}
 			xml.cursos[curso].asignaturas[asignatura].temas[tema].questions.RemoveAt(question);
 			countdownNumber = 40;
@@ -639,13 +638,13 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				yield return null;
 			}
 		}
-		List<int> list = new List<int>();
-		while (list.Count < 4)
+		List<int> numbers = new List<int>();
+		while (numbers.Count < 4)
 		{
-			int num = Random.Range(1, 5);
-			if (!list.Contains(num))
+			int v = Random.Range(1, 5);
+			if (!numbers.Contains(v))
 			{
-				list.Add(num);
+				numbers.Add(v);
 			}
 		}
 		ResetButtonColors();
@@ -653,7 +652,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 		for (int j = 0; j < 4; j++)
 		{
 			string text = "";
-			switch (list[j])
+			switch (numbers[j])
 			{
 			case 1:
 				text = xml.cultureQuestions[question].answer1;
@@ -669,7 +668,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				break;
 			}
 			answers_Texts[j].text = text;
-			answers_Texts[j].transform.parent.tag = ((list[j] != 1) ? "Untagged" : "Right_Answer");
+			answers_Texts[j].transform.parent.tag = (numbers[j] == 1) ? "Right_Answer" : "Untagged";
 		}
 		xml.cultureQuestions.RemoveAt(question);
 		countdownNumber = 40;
@@ -710,13 +709,13 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				yield return null;
 			}
 		}
-		List<int> list = new List<int>();
-		while (list.Count < 4)
+		List<int> numbers = new List<int>();
+		while (numbers.Count < 4)
 		{
-			int num = Random.Range(1, 5);
-			if (!list.Contains(num))
+			int v = Random.Range(1, 5);
+			if (!numbers.Contains(v))
 			{
-				list.Add(num);
+				numbers.Add(v);
 			}
 		}
 		ResetButtonColors();
@@ -724,7 +723,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 		for (int j = 0; j < 4; j++)
 		{
 			string text = "";
-			switch (list[j])
+			switch (numbers[j])
 			{
 			case 1:
 				text = xml.electricityQuestions[question].answer1;
@@ -740,7 +739,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				break;
 			}
 			answers_Texts[j].text = text;
-			answers_Texts[j].transform.parent.tag = ((list[j] != 1) ? "Untagged" : "Right_Answer");
+			answers_Texts[j].transform.parent.tag = (numbers[j] == 1) ? "Right_Answer" : "Untagged";
 		}
 		xml.electricityQuestions.RemoveAt(question);
 		countdownNumber = 40;
@@ -756,20 +755,20 @@ public class ChallengeQuestionsManager : MonoBehaviour
 	/// </summary>
 	public void _ReceiveChesseAnswer(Transform button)
 	{
-		bool flag = button.tag == "Right_Answer";
+		bool tagCorrect = button.tag == "Right_Answer";
 		if (FORCE_FIRST_RIGHT_ANSWER)
 		{
-			flag = button.name.Contains("1");
+			tagCorrect = button.name.Contains("1");
 		}
 		CancelInvoke("CountDown");
-		gameManager.animateChesseAnswerCharacter(flag, chesseBoxSubType);
-		button.GetComponent<Image>().color = ((!flag) ? colorWrongAnswer : colorRightAnswer);
+		gameManager.animateChesseAnswerCharacter(tagCorrect, chesseBoxSubType);
+		button.GetComponent<Image>().color = tagCorrect ? colorRightAnswer : colorWrongAnswer;
 		for (int i = 0; i < 4; i++)
 		{
 			answers_Texts[i].transform.parent.GetComponent<Button>().interactable = false;
 		}
 		chesseBoxSubType = "";
-		if (!flag)
+		if (!tagCorrect)
 		{
 			HighlightRightAnswerNotSelected();
 		}
@@ -781,20 +780,20 @@ public class ChallengeQuestionsManager : MonoBehaviour
 	/// </summary>
 	public void _ReceiveRoundAnswer(Transform button)
 	{
-		bool flag = button.tag == "Right_Answer";
+		bool tagCorrect = button.tag == "Right_Answer";
 		if (FORCE_FIRST_RIGHT_ANSWER)
 		{
-			flag = button.name.Contains("1");
+			tagCorrect = button.name.Contains("1");
 		}
 		CancelInvoke("CountDown");
-		gameManager.animateRoundAnswerCharacter(flag, myBoxSubType);
-		button.GetComponent<Image>().color = ((!flag) ? colorWrongAnswer : colorRightAnswer);
+		gameManager.animateRoundAnswerCharacter(tagCorrect, myBoxSubType);
+		button.GetComponent<Image>().color = tagCorrect ? colorRightAnswer : colorWrongAnswer;
 		for (int i = 0; i < 4; i++)
 		{
 			answers_Texts[i].transform.parent.GetComponent<Button>().interactable = false;
 		}
 		myBoxSubType = "";
-		if (!flag)
+		if (!tagCorrect)
 		{
 			HighlightRightAnswerNotSelected();
 		}
@@ -834,13 +833,13 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				yield return null;
 			}
 		}
-		List<int> list = new List<int>();
-		while (list.Count < 4)
+		List<int> numbers = new List<int>();
+		while (numbers.Count < 4)
 		{
-			int num = Random.Range(1, 5);
-			if (!list.Contains(num))
+			int v = Random.Range(1, 5);
+			if (!numbers.Contains(v))
 			{
-				list.Add(num);
+				numbers.Add(v);
 			}
 		}
 		ResetButtonColors();
@@ -848,7 +847,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 		for (int j = 0; j < 4; j++)
 		{
 			string text = "";
-			switch (list[j])
+			switch (numbers[j])
 			{
 			case 1:
 				text = xml.infographicQuestions[question].answer1;
@@ -864,7 +863,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 				break;
 			}
 			answers_Texts[j].text = text;
-			answers_Texts[j].transform.parent.tag = ((list[j] != 1) ? "Untagged" : "Right_Answer");
+			answers_Texts[j].transform.parent.tag = (numbers[j] == 1) ? "Right_Answer" : "Untagged";
 		}
 		xml.infographicQuestions.RemoveAt(question);
 		countdownNumber = 40;
@@ -882,7 +881,7 @@ public class ChallengeQuestionsManager : MonoBehaviour
 	{
 		CancelInvoke("CountDown");
 		gameManager.animateLastAnswerCharacter(button.tag == "Right_Answer");
-		button.GetComponent<Image>().color = ((!(button.tag == "Right_Answer")) ? colorWrongAnswer : colorRightAnswer);
+		button.GetComponent<Image>().color = (button.tag == "Right_Answer") ? colorRightAnswer : colorWrongAnswer;
 		for (int i = 0; i < 4; i++)
 		{
 			answers_Texts[i].transform.parent.GetComponent<Button>().interactable = false;
