@@ -171,7 +171,7 @@ public class ChallengePathManager : MonoBehaviour
         // offset.
         int i= c.GetComponent<Casilla>().boxType=="CheeseQuestion" || c.GetComponent<Casilla>().boxType=="CentralBox" ? 1 : 0;
 
-        GameObject go = Instantiate(particlesCasilla[i], Vector3.zero, particlesCasilla[i].transform.rotation) as GameObject;
+        GameObject go = Instantiate(particlesCasilla[i], Vector3.zero, particlesCasilla[i].transform.rotation);
         go.name = "Particles";
         go.tag = "CellParticles";
 

@@ -111,7 +111,7 @@ public class ClassroomOptionsManager : MonoBehaviour {
 
 		// A copy of the current token is shown on the map HUD. It is destroyed in _HideMap, so
 		// each _ShowMap must be paired with one _HideMap.
-		fichaMapa = (GameObject)GameObject.Instantiate (ficha, ficha.transform.position, ficha.transform.rotation);
+		fichaMapa = GameObject.Instantiate (ficha, ficha.transform.position, ficha.transform.rotation);
 		fichaMapa.name = "FICHA_MAPA";
 		fichaMapa.transform.parent = GameObject.Find ("Canvas_HUD_Mapa/Ficha").transform;
 		fichaMapa.transform.localPosition = Vector3.zero;

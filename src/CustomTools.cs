@@ -42,7 +42,7 @@ public class CustomTools  {
 	public static float GetScaledValueFromWidth1024(float valueIn1024)
 	{
 		// Scales from a 1024-wide reference: 100 becomes 200 on a 2048-wide screen.
-		float value = (float) Screen.width * valueIn1024 / 1024f;
+		float value = Screen.width * valueIn1024 / 1024f;
 		return value;
 	}
 	public static int GetScaledValueFromWidth1024(int valueIn1024)
@@ -70,7 +70,7 @@ public class CustomTools  {
 	/// Maps 0–255 channels to 0–1.
 	/// </summary>
 	public static Vector4 convertColorRGBA(int r, int g, int b, int a){
-		return (Vector4)new Color (r/255f, g/255f, b/255f, a/255f);
+		return new Color (r/255f, g/255f, b/255f, a/255f);
 	}
 
 	/// <summary>

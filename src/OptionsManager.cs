@@ -83,7 +83,7 @@ public class OptionsManager : MonoBehaviour {
 		// The current turn's token is copied from the HUD into the map canvas and sits at the
 		// canvas origin at unit scale. _HideMap destroys this copy.
 		GameObject ficha = hud.transform.Find ("Ficha" + turno).gameObject;
-		fichaMapa = (GameObject)Instantiate (ficha, ficha.transform.position, ficha.transform.rotation);
+		fichaMapa = Instantiate (ficha, ficha.transform.position, ficha.transform.rotation);
 		fichaMapa.name = "FICHA_MAPA";
 		fichaMapa.transform.parent = GameObject.Find("Canvas_HUD_Mapa/Ficha").transform;
 		fichaMapa.transform.localPosition = Vector3.zero;

@@ -141,7 +141,7 @@ public class PathManager : MonoBehaviour {
 		// the square.
 		int particleID = (c.GetComponent<Casilla> ().boxType == "CheeseQuestion" || c.GetComponent<Casilla> ().boxType == "CentralBox" ) ? 1 : 0;
 
-		GameObject particula = (GameObject)Instantiate (particlesCasilla[particleID], Vector3.zero, particlesCasilla[particleID].transform.rotation);
+		GameObject particula = Instantiate (particlesCasilla[particleID], Vector3.zero, particlesCasilla[particleID].transform.rotation);
 		particula.name = "Particles";
 		particula.tag = "CellParticles";
 
