@@ -102,7 +102,7 @@ public class Casilla : MonoBehaviour {
 			
 			// quesitos holds one character per subject in the SetStat order. A '1' means that
 			// wedge is already owned, so a normal question is asked instead.
-			if (quesitos[qIndex]=="1"[0]) {
+			if (quesitos[qIndex]=='1') {
 				
 				Camera.main.SendMessage ("DisableFollow");
 				t = character.transform.Find ("CamQuestion");
@@ -132,23 +132,23 @@ public class Casilla : MonoBehaviour {
 		case "CentralBox":
 			
 			Debug.Log ("CENTRAL BOX");
-			bool allCategoriesBlocked=false;
+			bool categoriesLeft=false;
 			print("lockedCells " +ChallengeModeManager.lockedCells.ToString ());
 			if (MenuManager.mode.Equals (MenuManager.Modes.CHALLENGE)) {
 				const int PREGUNTAS_PROPUESTAS = 146; //24 preguntas*5 cursos+26 torres. Mientras tenga preguntas de sobra uso 146
 
 				// In challenge mode the question picker is shown while fewer than 146 cells are
 				// locked. From 146 on, the final round starts.
-				allCategoriesBlocked = ChallengeModeManager.lockedCells < PREGUNTAS_PROPUESTAS; 
+				categoriesLeft = ChallengeModeManager.lockedCells < PREGUNTAS_PROPUESTAS; 
 				quesitos = ChallengeModeData.instance.player.quesitos;
 			} else {
 				quesitos=ClassicModeData.instance.players [GameObject.FindWithTag ("GameController").GetComponent<ClassicModeManager> ().idPlayerTurn].quesitos;
 				// In classic mode the picker is shown while any wedge is still missing ('0'). With
 				// all six wedges the final round starts.
-				allCategoriesBlocked=quesitos.Contains("0");
+				categoriesLeft=quesitos.Contains("0");
 			}
 		
-			if (allCategoriesBlocked) {
+			if (categoriesLeft) {
 				Debug.Log ("Selector de pregunta");
 				Camera.main.SendMessage ("DisableFollow");
 				 

@@ -169,14 +169,14 @@ public class ChallengePathManager : MonoBehaviour
 
         // Cheese and central squares use the second particle prefab and sit at a higher local z
         // offset.
-        int i= c.GetComponent<Casilla>().boxType=="CheeseQuestion" || c.GetComponent<Casilla>().boxType=="CentralBox" ? 1 : 0;
+        int particleID = c.GetComponent<Casilla>().boxType=="CheeseQuestion" || c.GetComponent<Casilla>().boxType=="CentralBox" ? 1 : 0;
 
-        GameObject go = Instantiate(particlesCasilla[i], Vector3.zero, particlesCasilla[i].transform.rotation);
+        GameObject go = Instantiate(particlesCasilla[particleID], Vector3.zero, particlesCasilla[particleID].transform.rotation);
         go.name = "Particles";
         go.tag = "CellParticles";
 
         go.transform.parent = c;
-        go.transform.localPosition = new Vector3(0, 0, i==0 ? 0.0102f : 0.017f);
+        go.transform.localPosition = new Vector3(0, 0, particleID==0 ? 0.0102f : 0.017f);
 
         go.GetComponent<ParticleSystem>().Play();
     }
@@ -253,37 +253,37 @@ public class ChallengePathManager : MonoBehaviour
     /// </summary>
     private bool AllowedPath(string cActual, string cAnterior, string cSiguiente)
     {
-        bool a = true;
+        bool allowed = true;
 
         switch (cActual)
         {
             case "Casilla_124":
 
                 if (cAnterior == "Casilla_101" && cSiguiente == "Casilla_125")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_125" && cSiguiente == "Casilla_101")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_125":
 
                 if (cAnterior == "Casilla_124" && cSiguiente == "Casilla_101")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_101" && cSiguiente == "Casilla_124")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_101":
 
                 if (cAnterior == "Casilla_124" && cSiguiente == "Casilla_125")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_125" && cSiguiente == "Casilla_124")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
@@ -291,30 +291,30 @@ public class ChallengePathManager : MonoBehaviour
             case "Casilla_182":
 
                 if (cAnterior == "Casilla_183" && cSiguiente == "Casilla_188")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_188" && cSiguiente == "Casilla_183")
-                    a = false;
+                    allowed = false;
                
                 break;
 
             case "Casilla_183":
 
                 if (cAnterior == "Casilla_182" && cSiguiente == "Casilla_188")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_188" && cSiguiente == "Casilla_182")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_188":
 
                 if (cAnterior == "Casilla_182" && cSiguiente == "Casilla_183")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_183" && cSiguiente == "Casilla_182")
-                    a = false;
+                    allowed = false;
 
                 break;
 
@@ -322,30 +322,30 @@ public class ChallengePathManager : MonoBehaviour
             case "Casilla_194":
 
                 if (cAnterior == "Casilla_195" && cSiguiente == "Casilla_198")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_198" && cSiguiente == "Casilla_195")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_195":
 
                 if (cAnterior == "Casilla_194" && cSiguiente == "Casilla_198")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_198" && cSiguiente == "Casilla_194")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_198":
 
                 if (cAnterior == "Casilla_194" && cSiguiente == "Casilla_195")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_195" && cSiguiente == "Casilla_194")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
@@ -353,30 +353,30 @@ public class ChallengePathManager : MonoBehaviour
             case "Casilla_116":
 
                 if (cAnterior == "Casilla_117" && cSiguiente == "Casilla_118")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_118" && cSiguiente == "Casilla_117")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_117":
 
                 if (cAnterior == "Casilla_116" && cSiguiente == "Casilla_118")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_118" && cSiguiente == "Casilla_116")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_118":
 
                 if (cAnterior == "Casilla_116" && cSiguiente == "Casilla_117")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_117" && cSiguiente == "Casilla_116")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
@@ -384,30 +384,30 @@ public class ChallengePathManager : MonoBehaviour
             case "Casilla_40":
 
                 if (cAnterior == "Casilla_41" && cSiguiente == "Casilla_44")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_44" && cSiguiente == "Casilla_41")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_41":
 
                 if (cAnterior == "Casilla_40" && cSiguiente == "Casilla_44")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_44" && cSiguiente == "Casilla_40")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_44":
 
                 if (cAnterior == "Casilla_40" && cSiguiente == "Casilla_41")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_41" && cSiguiente == "Casilla_40")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
@@ -415,36 +415,36 @@ public class ChallengePathManager : MonoBehaviour
             case "Casilla_29":
 
                 if (cAnterior == "Casilla_30" && cSiguiente == "Casilla_34")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_34" && cSiguiente == "Casilla_30")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_30":
 
                 if (cAnterior == "Casilla_29" && cSiguiente == "Casilla_34")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_34" && cSiguiente == "Casilla_29")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
             case "Casilla_34":
 
                 if (cAnterior == "Casilla_29" && cSiguiente == "Casilla_30")
-                    a = false;
+                    allowed = false;
 
                 if (cAnterior == "Casilla_30" && cSiguiente == "Casilla_29")
-                    a = false;
+                    allowed = false;
                 
                 break;
 
         }
 
-        return a;
+        return allowed;
     }
 
 }

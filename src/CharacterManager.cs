@@ -170,28 +170,28 @@ public class CharacterManager : MonoBehaviour {
                     } else if (i == 1) {
                         diceNumber.text = (diceNumberInt--).ToString();
                     }
-                    bool flag = false;
+                    bool foundPosition = false;
                     // Picks the first PosN slot with no child, so several characters can share a
                     // square. A missing PosN before a free one makes Find return null and this
                     // throws.
                     j = 0;
-                    while (flag == false) {
+                    while (foundPosition == false) {
                         if (pathList[i].Find("Positions/Pos" + j).childCount == 0) {
-                            flag = true;
+                            foundPosition = true;
                         } else {
                             j++;
                         }
                     }
                     model.LookAt(pathList[i].Find("Positions/Pos" + j));
                     Vector3 posicion = pathList[i].Find("Positions/Pos" + j).position;
-                    Hashtable hash4 = new Hashtable();
-                    hash4.Add("position", posicion);
-                    hash4.Add("time", 0.5f);
-                    hash4.Add("easetype", iTween.EaseType.linear);
-                    hash4.Add("oncomplete", "DownCharacter");
-                    hash4.Add("oncompleteparams", pathList);
+                    Hashtable hash = new Hashtable();
+                    hash.Add("position", posicion);
+                    hash.Add("time", 0.5f);
+                    hash.Add("easetype", iTween.EaseType.linear);
+                    hash.Add("oncomplete", "DownCharacter");
+                    hash.Add("oncompleteparams", pathList);
 
-                    iTween.MoveTo(this.gameObject, hash4);
+                    iTween.MoveTo(this.gameObject, hash);
                     i++;
                     return;
                 }
@@ -204,25 +204,25 @@ public class CharacterManager : MonoBehaviour {
                     } else if (i == 1) {
                         diceNumber.text = (diceNumberInt--).ToString();
                     }
-                    bool flag = false;
+                    bool foundPosition = false;
                     j = 0;
-                    while (flag == false) {
+                    while (foundPosition == false) {
                         if (pathList[i].Find("Positions/Pos" + j).childCount == 0) {
-                            flag = true;
+                            foundPosition = true;
                         } else {
                             j++;
                         }
                     }
                     model.LookAt(pathList[i].Find("Positions/Pos" + j));
                     Vector3 posicion = pathList[i].Find("Positions/Pos" + j).position;
-                    Hashtable hash5 = new Hashtable();
-                    hash5.Add("position", posicion);
-                    hash5.Add("time", 0.4f);
-                    hash5.Add("easetype", iTween.EaseType.linear);
-                    hash5.Add("oncomplete", "StartTravelBoat");
-                    hash5.Add("oncompleteparams", pathList);
+                    Hashtable hash = new Hashtable();
+                    hash.Add("position", posicion);
+                    hash.Add("time", 0.4f);
+                    hash.Add("easetype", iTween.EaseType.linear);
+                    hash.Add("oncomplete", "StartTravelBoat");
+                    hash.Add("oncompleteparams", pathList);
 
-                    iTween.MoveTo(this.gameObject, hash5);
+                    iTween.MoveTo(this.gameObject, hash);
                     i++;
                     return;
                 }
@@ -239,25 +239,25 @@ public class CharacterManager : MonoBehaviour {
                 } else if (i == 1) {
                     diceNumber.text = (diceNumberInt--).ToString();
                 }
-                bool flag = false;
+                bool foundPosition = false;
                 j = 0;
-                while (flag == false) {
+                while (foundPosition == false) {
                     if (pathList[i].Find("Positions/Pos" + j).childCount == 0) {
-                        flag = true;
+                        foundPosition = true;
                     } else {
                         j++;
                     }
                 }
                 model.LookAt(pathList[i].Find("Positions/Pos" + j));
                 Vector3 posicion = pathList[i].Find("Positions/Pos" + j).position;
-                Hashtable hash6 = new Hashtable();
-                hash6.Add("position", posicion);
-                hash6.Add("time", 0.6f);
-                hash6.Add("easetype", iTween.EaseType.linear);
-                hash6.Add("oncomplete", "TravelPath");
-                hash6.Add("oncompleteparams", pathList);
+                Hashtable hash = new Hashtable();
+                hash.Add("position", posicion);
+                hash.Add("time", 0.6f);
+                hash.Add("easetype", iTween.EaseType.linear);
+                hash.Add("oncomplete", "TravelPath");
+                hash.Add("oncompleteparams", pathList);
 
-                iTween.MoveTo(this.gameObject, hash6);
+                iTween.MoveTo(this.gameObject, hash);
                 i++;
                 return;
             }
@@ -268,11 +268,11 @@ public class CharacterManager : MonoBehaviour {
 			diceNumber.GetComponent<MeshRenderer>().enabled=false;
 			model.GetComponentInChildren<Animator>().SetBool("Running",false);
 			GameObject.FindWithTag("GameController").SendMessage("LimpiarCaminos");
-			bool flag=false;
+			bool foundPosition=false;
 			int k=0;
-			while(flag==false){
+			while(foundPosition==false){
 				if(pathList[pathList.Count-1].Find("Positions/Pos"+k).childCount==0){
-					flag=true;
+					foundPosition=true;
 				}else{
 					k++;
 				}

@@ -181,15 +181,15 @@ public class ClassicModeManager : MonoBehaviour
                 // Ponemos los personajes en la casilla donde se inicia el juego
                 Transform casilla = casillas.Find(ClassicModeData.instance.players[playerActual].casillaActual);
                 // Busco la posición en la casilla que esté libre
-                bool last = false;
+                bool foundPosition = false;
                 int pos = 0;
                 // Takes the first free Pos child. There is no upper bound, so a square with every
                 // position taken makes Find return null and throws.
-                while (!last)
+                while (!foundPosition)
                 {
                     if (casilla.Find("Positions/Pos" + pos).childCount == 0) // Si la pos que busco no tiene personaje colocado
                     {
-                        last = true;
+                        foundPosition = true;
                     }
                     else
                     {
@@ -222,7 +222,7 @@ public class ClassicModeManager : MonoBehaviour
     }
         
     /// <summary>
-    /// idPlayerTurn still holds the previous player at the top, so the layer reset at 216 clears
+    /// idPlayerTurn still holds the previous player at the top, so the layer reset below clears
     /// the last player's highlight before the new player is looked up by gameTurn.
     /// </summary>
     void PlayTurn()
@@ -508,44 +508,44 @@ public class ClassicModeManager : MonoBehaviour
         if (acierto) // CUANDO EL QUESITO ESTA CONSEGUIDO SE LANZAN PARTICULAS
         {
             Vector3 particlesPosition = characters[ClassicModeData.instance.players[idPlayerTurn].idCharacter - 1].position + new Vector3(0.1f, 1.3f, 0.4f);
-            GameObject a = Instantiate(chesseParticles, particlesPosition, chesseParticles.transform.rotation);
-            Color ac = new Color();
+            GameObject singleParticle = Instantiate(chesseParticles, particlesPosition, chesseParticles.transform.rotation);
+            Color col = new Color();
 
             switch (boxSubType)
             {
                 //Matematicas encarnado
                 case "Matematicas":
-                    ac = new Color(1f, 0f, 0f, 1f);
+                    col = new Color(1f, 0f, 0f, 1f);
                     break;
                 //Fisica verde
                 case "Fisica":
                 case "Fisica$":
-                    ac = new Color(0f, 1f, 0f, 1f);
+                    col = new Color(0f, 1f, 0f, 1f);
                     break;
                 //Geografia - Azul
                 case "Geografia":
-                    ac = new Color(0f, 0f, 1f, 1f);
+                    col = new Color(0f, 0f, 1f, 1f);
                     break;
                 //Literatura - Naranja
                 case "Literatura":
-                    ac = new Color(219f / 255f, 122f / 255f, 47f / 255f, 1f);
+                    col = new Color(219f / 255f, 122f / 255f, 47f / 255f, 1f);
                     break;
                 //Cultura - Rosado
                 case "Cultura":
-                    ac = new Color(1f, 84f / 255f, 1f, 1f);
+                    col = new Color(1f, 84f / 255f, 1f, 1f);
                     break;
                 //Electricidad - Amarillo
                 case "Electricidad":
-                    ac = new Color(1f, 1f, 0f, 1f);
+                    col = new Color(1f, 1f, 0f, 1f);
                     break;
             }
-            foreach (ParticleSystem item in a.GetComponentsInChildren<ParticleSystem>())
+            foreach (ParticleSystem item in singleParticle.GetComponentsInChildren<ParticleSystem>())
             {
                 // The named system keeps its own colour; every other one takes the category colour
                 // while keeping its own alpha.
                 if (item.name != "CFXM4 Mid Circle")
                 {
-                    item.startColor = new Color(ac.r, ac.g, ac.b, item.startColor.a);
+                    item.startColor = new Color(col.r, col.g, col.b, item.startColor.a);
                 }
             }
 

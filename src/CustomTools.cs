@@ -81,17 +81,17 @@ public class CustomTools  {
 		string strValue = value.ToString ();
 		int strLengthValue = strValue.Length;
 
-		int diffWith10posiciones = numberLegth - strLengthValue;
+		int numZeros = numberLegth - strLengthValue;
 
-		if (diffWith10posiciones > 0) {
+		if (numZeros > 0) {
 
 			char[] chars = new char[numberLegth];
 
 			for (int i = 0; i < numberLegth; i++) {
-				if (i < diffWith10posiciones) {
+				if (i < numZeros) {
 					chars [i] = '0';
 				} else {
-					chars [i] = strValue [i - diffWith10posiciones];
+					chars [i] = strValue [i - numZeros];
 				}
 			}
 			return new string (chars);

@@ -250,9 +250,9 @@ public class MenuClassicMode : MonoBehaviour
                     nextCharacterButton.GetComponent<RectTransform>().localScale = Vector3.one;
                     iTweenEvent.GetEvent(nextCharacterButton.gameObject, "PunchArrow").Play();
 
-                    Transform hexagon = hit.transform.parent.Find("Model").GetChild(0);
+                    Transform model = hit.transform.parent.Find("Model").GetChild(0);
 
-                    hexagon.GetComponent<Animator>().SetTrigger("Celeb_" + hexagon.name);
+                    model.GetComponent<Animator>().SetTrigger("Celeb_" + model.name);
                     AudioManager.instance.PlayFxButton();
 
                     // This remembers the model and its home parent, so _ContinueToPlayerName can

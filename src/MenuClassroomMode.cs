@@ -430,7 +430,7 @@ public class MenuClassroomMode : MonoBehaviour
     public void SetNumOfCells()
     {
         print("dentro SetNumOfCells");
-        ClassroomModeData.instance.cells = (int)numOfCells.value; ;
+        ClassroomModeData.instance.cells = (int)numOfCells.value;
     }
 
     int selectedCourse;
@@ -1141,8 +1141,8 @@ public class MenuClassroomMode : MonoBehaviour
             t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Model").gameObject.SetActive(false);
             t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Particles").GetComponentInChildren<ParticleSystem>().Play();
 
-            bool number = false;
-            while (!number)
+            bool stop = false;
+            while (!stop)
             {
                 // Picks a roll from 1 to 6 that no earlier player has, so every roll is distinct.
                 // The string holds single digits, so Contains is an exact check. The loop ends
@@ -1151,7 +1151,7 @@ public class MenuClassroomMode : MonoBehaviour
                 if (!result.Contains(aux.ToString()))
                 {
                     result += aux.ToString();
-                    number = true;
+                    stop = true;
                 }
             }
 

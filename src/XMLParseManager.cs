@@ -165,7 +165,7 @@ public class XMLParseManager : MonoBehaviour {
         }   
     }
 
-    void ASD()
+    void ShowFirstQuestionInDebug()
     {
         if (GameObject.Find("Debug"))
         {
@@ -196,32 +196,30 @@ public class XMLParseManager : MonoBehaviour {
         xmlDoc.XmlResolver = null;
         // The language flags are read once when the coroutine starts, so a later language change
         // needs the topic reloaded.
-        bool finThemeIng = MenuManager.FIS_LANG.Equals(MenuManager.Languages.ING);
-        bool gelThemeIng = MenuManager.GEO_LANG.Equals(MenuManager.Languages.ING);
-        string asing = cursos[cursoID].asignaturas[asignaturaID].asignatura;
+        string asignatura = cursos[cursoID].asignaturas[asignaturaID].asignatura;
         // Builds "curso/asignatura/curso-asignatura-tema", for example "1/Fisica/1-Fisica-Tema1",
         // to which getPath adds ".xml".
-        string file = cursos[cursoID].curso + "/" + asing + "/" +
+        string file = cursos[cursoID].curso + "/" + asignatura + "/" +
                       cursos[cursoID].curso + "-" +
                       cursos[cursoID].asignaturas[asignaturaID].asignatura + "-" +
                       cursos[cursoID].asignaturas[asignaturaID].temas[temaID].tema;
-        if (asing.Equals("Fisica"))
+        if (asignatura.Equals("Fisica"))
         {
             if (MenuManager.FIS_LANG.Equals(MenuManager.Languages.ING))
             {//Es de fisica y hay que cargar el Idioma Ingles
                 // English files sit in a folder with "Ing" added, for example
                 // "1/FisicaIng/1-Fisica-TopicName", named by temaIng.
-                file = cursos[cursoID].curso + "/" +asing + "Ing/" +
+                file = cursos[cursoID].curso + "/" +asignatura + "Ing/" +
                       cursos[cursoID].curso + "-" +
                       cursos[cursoID].asignaturas[asignaturaID].asignatura + "-" +
                       cursos[cursoID].asignaturas[asignaturaID].temas[temaID].temaIng;
             }
         }
-        else if(asing.Equals("Geografia"))
+        else if(asignatura.Equals("Geografia"))
         {
             if (MenuManager.GEO_LANG.Equals(MenuManager.Languages.ING))
             {//Es de geografia y hay que cargar el Idioma Ingles
-                file = cursos[cursoID].curso + "/" + asing + "Ing/" +
+                file = cursos[cursoID].curso + "/" + asignatura + "Ing/" +
                       cursos[cursoID].curso + "-" +
                       cursos[cursoID].asignaturas[asignaturaID].asignatura + "-" +
                       cursos[cursoID].asignaturas[asignaturaID].temas[temaID].temaIng;
