@@ -57,7 +57,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 	public IEnumerator DoQuestionCoroutine (){
 		
-		// Elige la asignatura: 0.Mates, 1.Naturales, 2.Sociales, 3.Ling√º√≠stica
+		// Elige la asignatura: 0.Mates, 1.Naturales, 2.Sociales, 3.Lingüística
 		int asignatura = Random.Range(0,6);
 
 		if (asignatura == 4) {
@@ -70,24 +70,24 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 			int curso = 0;
 			bool seleccionado = false;
 
-			// Elige un curso de entre los seleccionados (0-3) 1¬∫ a 4¬∫
+			// Elige un curso de entre los seleccionados (0-3) 1º a 4º
 			while (!seleccionado) {
 				curso = Random.Range (0, 4);
 				seleccionado = ClassroomModeData.instance.cursosSeleccionados [curso];
 			}
 
-			// Comprueba si en esa asignatura hay alg√∫n tema Selected. No se pide pregunta si no hay tema Selected
-			bool noTemaSelected = false;
+			// Comprueba si en esa asignatura hay algún tema Selected. No se pide pregunta si no hay tema Selected
+			bool temaSelected = false;
 
 			for (int i = 0; i < xml.cursos [curso].asignaturas [asignatura].temas.Length; i++) {
 				if (xml.cursos [curso].asignaturas [asignatura].temas [i].selected) {
-					noTemaSelected = true;
+					temaSelected = true;
 				}
 			}
 
-			if (noTemaSelected) {
+			if (temaSelected) {
 		
-				// Color del borde del icono seg√∫n la asignatura
+				// Color del borde del icono según la asignatura
 				Color borde = Color.white;
 			
 				switch (asignatura) {
@@ -182,7 +182,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 			// its next draw.
 			xml.cursos [curso].asignaturas [asignatura].temas [tema].questions.RemoveAt (question);
 
-				// Inicio de cuenta atr√°s
+				// Inicio de cuenta atrás
 			countdownNumber = questionsTime;
 			FillingObject.fillAmount = 1.0f;
 			SetTimerColor(Color.white);
@@ -208,7 +208,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 			Debug.Log ("Pregunta de Cultura");
 
-			// Color del borde del icono seg√∫n la asignatura
+			// Color del borde del icono según la asignatura
 
 			iconBorder.color = new Color (255.0f / 255.0f, 75.0f / 255.0f, 210.0f / 255.0f, 255.0f / 255.0f);
 			icon.sprite = icons [4];
@@ -269,7 +269,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 			xml.cultureQuestions.RemoveAt (question);
 
-			// Inicio de cuenta atr√°s
+			// Inicio de cuenta atrás
 			countdownNumber = questionsTime;
 			FillingObject.fillAmount = 1.0f;
 			SetTimerColor(Color.white);
@@ -293,7 +293,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 			Debug.Log ("Pregunta de Electricidad");
 
-			// Color del borde del icono seg√∫n la asignatura
+			// Color del borde del icono según la asignatura
 
 			iconBorder.color = new Color (255.0f / 255.0f, 255.0f / 255.0f, 0.0f / 255.0f, 255.0f / 255.0f);
 			icon.sprite = icons [5];
@@ -354,7 +354,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 			xml.electricityQuestions.RemoveAt (question);
 
-			// Inicio de cuenta atr√°s
+			// Inicio de cuenta atrás
 			countdownNumber = questionsTime;
 			FillingObject.fillAmount = 1.0f;
 			SetTimerColor(Color.white);
@@ -372,7 +372,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 		ResetButtonColors();
 
-		// Inicio de cuenta atr√°s. Invoca al contador antes
+		// Inicio de cuenta atrás. Invoca al contador antes
 		countdownNumber = questionsTime - GameObject.FindWithTag ("GameController").GetComponent<ClassroomModeManager>().rebote;
 		FillingObject.fillAmount = 1.0f;
 		SetTimerColor(Color.white);
@@ -470,7 +470,7 @@ public class ClassroomQuestionsManager : MonoBehaviour {
 
 
 	private void TimeOut(){
-		// El jugador no ha respondido a tiempo (cuenta atrl√°s)
+		// El jugador no ha respondido a tiempo (cuenta atrás)
 
 		// Llamada para indicar que el jugador ha fallado
 		gameManager.animateAnswerCharacter (false);
