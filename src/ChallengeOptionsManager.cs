@@ -180,8 +180,7 @@ public class ChallengeOptionsManager : MonoBehaviour
         // keep the menu from inheriting stale state.
         Destroy(ChallengeModeData.instance.gameObject);
 
-        GameObject XMLObject = GameObject.FindWithTag("XML");
-        Destroy(XMLObject);
+        Destroy(GameObject.FindWithTag("XML"));
 
         Application.LoadLevel("0_Menu");
         // Fades back in once the menu scene has been requested.

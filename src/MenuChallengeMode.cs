@@ -200,8 +200,8 @@ public class MenuChallengeMode : MonoBehaviour {
 
                     // The animator trigger is built from the model's child name, for example a
                     // child "Robot" fires "Celeb_Robot".
-                    Transform g = hit.transform.parent.Find("Model").GetChild(0);
-                    g.GetComponent<Animator>().SetTrigger("Celeb_" + g.name);
+                    Transform model = hit.transform.parent.Find("Model").GetChild(0);
+                    model.GetComponent<Animator>().SetTrigger("Celeb_" + model.name);
                     AudioManager.instance.PlayFxButton();
 
                     // The model and its original parent are kept so that _ContinueToPlayerName and

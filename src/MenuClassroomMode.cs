@@ -1081,12 +1081,12 @@ public class MenuClassroomMode : MonoBehaviour
     {
         // Uses a helper named "{numPlayers}players" whose children Pos1 to PosN hold each player's
         // character in player order.
-        Transform t = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
+        Transform helper = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
 
         for (int i = 1; i <= ClassroomModeData.instance.numPlayers; i++)
         {
             Transform turnCharacter = turnsCharacters.Find("Character" + ClassroomModeData.instance.players[i - 1].idCharacter);
-            turnCharacter.parent = t.Find("Pos" + i);
+            turnCharacter.parent = helper.Find("Pos" + i);
 
             turnCharacter.localPosition = Vector3.zero;
             turnCharacter.localEulerAngles = Vector3.zero;
@@ -1108,13 +1108,13 @@ public class MenuClassroomMode : MonoBehaviour
 
         backButton.interactable = false;
 
-        Transform t = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
+        Transform helper = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
 
         for (int i = 1; i <= ClassroomModeData.instance.numPlayers; i++)
         {
-            t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Model").GetComponent<Animator>().Play("Dice");
-            t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Model").GetComponent<Animator>().speed = Random.Range(0.95f, 1.15f);
-            t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Particles2").GetComponentInChildren<ParticleSystem>().Play();
+            helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Model").GetComponent<Animator>().Play("Dice");
+            helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Model").GetComponent<Animator>().speed = Random.Range(0.95f, 1.15f);
+            helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Particles2").GetComponentInChildren<ParticleSystem>().Play();
         }
 
         // The dice animations are started above. Players jump at 0.3 s, and the numbers are
@@ -1134,12 +1134,12 @@ public class MenuClassroomMode : MonoBehaviour
     void ShowDicesResult()
     {
         string result = "";
-        Transform t = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
+        Transform helper = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
 
         for (int i = 1; i <= ClassroomModeData.instance.numPlayers; i++)
         {
-            t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Model").gameObject.SetActive(false);
-            t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Particles").GetComponentInChildren<ParticleSystem>().Play();
+            helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Model").gameObject.SetActive(false);
+            helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Particles").GetComponentInChildren<ParticleSystem>().Play();
 
             bool stop = false;
             while (!stop)
@@ -1157,9 +1157,9 @@ public class MenuClassroomMode : MonoBehaviour
 
             // result[i - 1] is the digit just appended for player i, since one digit is added per
             // loop pass.
-            t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Number").GetComponent<TextMesh>().text = result[i - 1].ToString();
-            t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Number").GetComponent<MeshRenderer>().enabled = true;
-            iTweenEvent.GetEvent(t.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Number").gameObject, "PunchNumber").Play();
+            helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Number").GetComponent<TextMesh>().text = result[i - 1].ToString();
+            helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Number").GetComponent<MeshRenderer>().enabled = true;
+            iTweenEvent.GetEvent(helper.Find("Pos" + i + "/Character" + ClassroomModeData.instance.players[i - 1].idCharacter + "/Dado/Number").gameObject, "PunchNumber").Play();
         }
 
         Debug.Log(result);
@@ -1184,11 +1184,11 @@ public class MenuClassroomMode : MonoBehaviour
 
     public void _BackToCharactersSelect()
     {
-        Transform t = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
+        Transform helper = helpers.Find(ClassroomModeData.instance.numPlayers + "players");
         for (int i = 1; i <= ClassroomModeData.instance.numPlayers; i++)
         {
             // Each Pos slot holds exactly one character, placed there by PlaceCharacters.
-            Transform turnCharacter = t.Find("Pos" + i).GetChild(0);
+            Transform turnCharacter = helper.Find("Pos" + i).GetChild(0);
             turnCharacter.parent = turnsCharacters;
             turnCharacter.localPosition = Vector3.zero;
             turnCharacter.localEulerAngles = Vector3.zero;

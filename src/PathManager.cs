@@ -167,10 +167,8 @@ public class PathManager : MonoBehaviour {
 			Destroy (c.transform.Find ("Particles").gameObject);
 		}
 
-		GameObject[] c2 = GameObject.FindGameObjectsWithTag ("CellParticles");
-
-		foreach (GameObject c3 in c2) {
-			Destroy(c3);
+		foreach (GameObject particula in GameObject.FindGameObjectsWithTag ("CellParticles")) {
+			Destroy(particula);
 		}
 	}
 

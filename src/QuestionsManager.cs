@@ -184,22 +184,22 @@ public class QuestionsManager : MonoBehaviour {
 
 			this.question_Text.text = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].question;
 			for (int i = 0; i < 4; i++) {
-				string ans_id = "";
+				string ans = "";
 				switch (numbers [i]) {
 				case 1: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer1;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer1;
 					break;
 				case 2: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer2;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer2;
 					break;
 				case 3: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer3;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer3;
 					break;
 				case 4: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer4;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer4;
 					break;
 				}
-				answers_Texts [i].text = ans_id;
+				answers_Texts [i].text = ans;
 				// answer1 is always the right one. Whichever button gets it is tagged
 				// Right_Answer, and every answer check reads that tag.
 				answers_Texts [i].transform.parent.tag = (numbers [i] == 1) ? "Right_Answer" : "Untagged";
@@ -261,22 +261,22 @@ public class QuestionsManager : MonoBehaviour {
 
 		this.question_Text.text = xml.cultureQuestions [question].question;
 		for (int i = 0; i < 4; i++) {
-			string ans_id = "";
+			string ans = "";
 			switch (numbers [i]) {
 			case 1: 
-				ans_id = xml.cultureQuestions [question].answer1;
+				ans = xml.cultureQuestions [question].answer1;
 				break;
 			case 2: 
-				ans_id = xml.cultureQuestions [question].answer2;
+				ans = xml.cultureQuestions [question].answer2;
 				break;
 			case 3: 
-				ans_id = xml.cultureQuestions [question].answer3;
+				ans = xml.cultureQuestions [question].answer3;
 				break;
 			case 4: 
-				ans_id = xml.cultureQuestions [question].answer4;
+				ans = xml.cultureQuestions [question].answer4;
 				break;
 			}
-			answers_Texts [i].text = ans_id;
+			answers_Texts [i].text = ans;
 			answers_Texts [i].transform.parent.tag = (numbers [i] == 1) ? "Right_Answer" : "Untagged";
 		}
 
@@ -329,22 +329,22 @@ public class QuestionsManager : MonoBehaviour {
 
 		this.question_Text.text = xml.electricityQuestions [question].question;
 		for (int i = 0; i < 4; i++) {
-			string ans_id = "";
+			string ans = "";
 			switch (numbers [i]) {
 			case 1: 
-				ans_id = xml.electricityQuestions [question].answer1;
+				ans = xml.electricityQuestions [question].answer1;
 				break;
 			case 2: 
-				ans_id = xml.electricityQuestions [question].answer2;
+				ans = xml.electricityQuestions [question].answer2;
 				break;
 			case 3: 
-				ans_id = xml.electricityQuestions [question].answer3;
+				ans = xml.electricityQuestions [question].answer3;
 				break;
 			case 4: 
-				ans_id = xml.electricityQuestions [question].answer4;
+				ans = xml.electricityQuestions [question].answer4;
 				break;
 			}
-			answers_Texts [i].text = ans_id;
+			answers_Texts [i].text = ans;
 			answers_Texts [i].transform.parent.tag = (numbers [i] == 1) ? "Right_Answer" : "Untagged";
 		}
 
@@ -552,22 +552,22 @@ public class QuestionsManager : MonoBehaviour {
 
 			this.question_Text.text = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].question;
 			for (int i = 0; i < 4; i++) {
-				string ans_id = "";
+				string ans = "";
 				switch (numbers [i]) {
 				case 1: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer1;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer1;
 					break;
 				case 2: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer2;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer2;
 					break;
 				case 3: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer3;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer3;
 					break;
 				case 4: 
-					ans_id = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer4;
+					ans = xml.cursos [curso].asignaturas [asignatura].temas [tema].questions [question].answer4;
 					break;
 				}
-				answers_Texts [i].text = ans_id;
+				answers_Texts [i].text = ans;
 				answers_Texts [i].transform.parent.tag = (numbers [i] == 1) ? "Right_Answer" : "Untagged";
 			}
 
@@ -620,22 +620,22 @@ public class QuestionsManager : MonoBehaviour {
 
 		this.question_Text.text = xml.cultureQuestions [question].question;
 		for (int i = 0; i < 4; i++) {
-			string ans_id = "";
+			string ans = "";
 			switch (numbers [i]) {
 			case 1: 
-				ans_id = xml.cultureQuestions [question].answer1;
+				ans = xml.cultureQuestions [question].answer1;
 				break;
 			case 2: 
-				ans_id = xml.cultureQuestions [question].answer2;
+				ans = xml.cultureQuestions [question].answer2;
 				break;
 			case 3: 
-				ans_id = xml.cultureQuestions [question].answer3;
+				ans = xml.cultureQuestions [question].answer3;
 				break;
 			case 4: 
-				ans_id = xml.cultureQuestions [question].answer4;
+				ans = xml.cultureQuestions [question].answer4;
 				break;
 			}
-			answers_Texts [i].text = ans_id;
+			answers_Texts [i].text = ans;
 			answers_Texts [i].transform.parent.tag = (numbers [i] == 1) ? "Right_Answer" : "Untagged";
 		}
 
@@ -686,22 +686,22 @@ public class QuestionsManager : MonoBehaviour {
 
 		this.question_Text.text = xml.electricityQuestions [question].question;
 		for (int i = 0; i < 4; i++) {
-			string ans_id = "";
+			string ans = "";
 			switch (numbers [i]) {
 			case 1: 
-				ans_id = xml.electricityQuestions [question].answer1;
+				ans = xml.electricityQuestions [question].answer1;
 				break;
 			case 2: 
-				ans_id = xml.electricityQuestions [question].answer2;
+				ans = xml.electricityQuestions [question].answer2;
 				break;
 			case 3: 
-				ans_id = xml.electricityQuestions [question].answer3;
+				ans = xml.electricityQuestions [question].answer3;
 				break;
 			case 4: 
-				ans_id = xml.electricityQuestions [question].answer4;
+				ans = xml.electricityQuestions [question].answer4;
 				break;
 			}
-			answers_Texts [i].text = ans_id;
+			answers_Texts [i].text = ans;
 			answers_Texts [i].transform.parent.tag = (numbers [i] == 1) ? "Right_Answer" : "Untagged";
 		}
 
@@ -800,22 +800,22 @@ public class QuestionsManager : MonoBehaviour {
 
 		this.question_Text.text = xml.infographicQuestions [question].question;
 		for (int i = 0; i < 4; i++) {
-			string ans_id = "";
+			string ans = "";
 			switch (numbers [i]) {
 			case 1: 
-				ans_id = xml.infographicQuestions [question].answer1;
+				ans = xml.infographicQuestions [question].answer1;
 				break;
 			case 2: 
-				ans_id = xml.infographicQuestions [question].answer2;
+				ans = xml.infographicQuestions [question].answer2;
 				break;
 			case 3: 
-				ans_id = xml.infographicQuestions [question].answer3;
+				ans = xml.infographicQuestions [question].answer3;
 				break;
 			case 4: 
-				ans_id = xml.infographicQuestions [question].answer4;
+				ans = xml.infographicQuestions [question].answer4;
 				break;
 			}
-			answers_Texts [i].text = ans_id;
+			answers_Texts [i].text = ans;
 			answers_Texts [i].transform.parent.tag = (numbers [i] == 1) ? "Right_Answer" : "Untagged";
 		}
 
